@@ -1,0 +1,45 @@
+namespace Telerik.Cms.Web.UI.Adapters
+{
+    using System.Web.UI;
+    using System.Web.UI.Adapters;
+    using System.Web.UI.WebControls;
+
+    /// <summary>
+    /// Renders a HyperLink that has an ImageUrl as its anchor tag wrapped around an Image. Any
+    /// other control, or a link without an image, renders as usual.
+    /// </summary>
+    [System.Obsolete("Do not use this adapter.")]
+    public class HyperLinkControlAdapter : ControlAdapter
+    {
+        protected override void Render(HtmlTextWriter writer)
+        {
+            HyperLink control = this.Control as HyperLink;
+            if (control == null) {
+                base.Render(writer);
+            }
+            else {
+                string imageUrl = control.ImageUrl;
+                if (imageUrl.Length > 0) {
+                    control.RenderBeginTag(writer);
+                    Image image = new Image();
+                    image.ImageUrl = imageUrl;
+                    // The same local is reused for ToolTip and then Text. An empty value leaves
+                    // the image's own default in place. Text becomes the alternate text.
+                    imageUrl = control.ToolTip;
+                    if (imageUrl.Length != 0) {
+                        image.ToolTip = imageUrl;
+                    }
+                    imageUrl = control.Text;
+                    if (imageUrl.Length != 0) {
+                        image.AlternateText = imageUrl;
+                    }
+                    image.RenderControl(writer);
+                    control.RenderEndTag(writer);
+                }
+                else {
+                    base.Render(writer);
+                }
+            }
+        }
+    }
+}

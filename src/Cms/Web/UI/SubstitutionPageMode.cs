@@ -1,0 +1,21 @@
+namespace Telerik.Cms.Web.UI
+{
+	/// <summary>
+	/// The substitution page mode.
+	/// </summary>
+	public enum SubstitutionPageMode
+	{
+		/// <summary>
+		/// None
+		/// </summary>
+		None = 0,
+		/// <summary>
+		/// partial
+		/// </summary>
+		Partial = 1,
+		/// <summary>
+		/// Full
+		/// </summary>
+		Full = 2
+	}
+}
