@@ -14,11 +14,11 @@ namespace Telerik.Framework.Web
     using System.Collections.Specialized;
     using System.Collections;
     using System.Text;
-    using Telerik.Sitefinity.Configuration;
 
     using Telerik.Cms.Web.UI.Templates;
     using Telerik.Cms;
     using Telerik.Web;
+    using RootBuilder = Telerik.Cms.Web.UI.Templates.RootBuilder;
 
     /// <summary>
     /// Control Utilities such as template retrieval.

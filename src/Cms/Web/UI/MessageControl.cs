@@ -285,11 +285,6 @@ function fade()
     }
 
     /// <summary>
-    /// Message mode type
-    /// </summary>
-    public enum MessageMode { Success, Error }
-
-    /// <summary>
     /// Provides a message that a control can pass as an argument to another control
     /// </summary>
     public class MessageEventArgs : EventArgs

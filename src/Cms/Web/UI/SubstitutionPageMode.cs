@@ -16,6 +16,10 @@ namespace Telerik.Cms.Web.UI
 		/// <summary>
 		/// Full
 		/// </summary>
-		Full = 2
+		Full = 2,
+		/// <summary>
+		/// Default is an alias of None, so both equal 0.
+		/// </summary>
+		Default = None
 	}
 }

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
-using Telerik.Core;
 using Telerik.Framework.Web;
 using System.ComponentModel;
 using System.Web.Script.Serialization;
