@@ -1,0 +1,7 @@
+// PLACEHOLDER
+namespace Telerik.Cms.Web.UI.SpamProtection.AutoBotDiscovery
+{
+    public interface IAutoBotDiscoveryStrategy
+    {
+    }
+}

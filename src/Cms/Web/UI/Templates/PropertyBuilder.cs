@@ -1,0 +1,7 @@
+// PLACEHOLDER
+namespace Telerik.Cms.Web.UI.Templates
+{
+    internal class PropertyBuilder : ObjectBuilder
+    {
+    }
+}

@@ -1,0 +1,42 @@
+namespace Cms.Web.UI.Tests
+{
+    using System;
+    using System.Reflection;
+
+    /// <summary>
+    /// Runs test bodies inside the ASP.NET application domain that ApplicationHost creates for example/.
+    /// </summary>
+    public sealed class AppHost : MarshalByRefObject
+    {
+        /// <summary>
+        /// Runs the method and returns the text of its failure, or null when it passed.
+        /// </summary>
+        public string Invoke(string typeName, int methodToken)
+        {
+            try
+            {
+                Type type = Type.GetType(typeName, true);
+                MethodBase method = type.Module.ResolveMethod(methodToken);
+                object target = method.IsStatic ? null : Activator.CreateInstance(type, true);
+                method.Invoke(target, null);
+                return null;
+            }
+            catch (TargetInvocationException ex)
+            {
+                return ex.InnerException.ToString();
+            }
+            catch (Exception ex)
+            {
+                return ex.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Keeps the host alive for the whole test run.
+        /// </summary>
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+    }
+}
