@@ -9,7 +9,7 @@
 <p>Cached part: <span id="cachedTime"><%= DateTime.Now.Ticks %></span></p>
 <p>Composite control (Partial): <asp:PlaceHolder ID="compositeHolder" runat="server" /></p>
 <p>User control (Partial): <ex:FreshTime ID="freshUserControl" runat="server" /></p>
-<cms:SpamProtector ID="spamProtector" runat="server" EnableCaptcha="true" />
+<spam:SpamProtector ID="spamProtector" runat="server" EnableCaptcha="true" />
 </form>
 </body>
 </html>

@@ -291,6 +291,7 @@ namespace Telerik.Cms.Web.UI
                     // All buttons share the control ID as their name, so the browser lets only one
                     // of them be chosen.
                     button.Name = this.ID;
+                    button.Value = index.ToString();
                     radioButtons.Add(button);
                     Controls.Add(button);
                     RadioButtonItem item = new RadioButtonItem(dataItem, index, toggleTemplate, button);
