@@ -1,9 +1,11 @@
 // Stand-in for the CMS utility type resolver (Telerik.Utilities.TypeResolutionService): resolves "Type" and
-// "Type, Assembly" names through Type.GetType and the loaded assemblies.
+// "Type, Assembly" names through the site's build manager (App_Code and bin), Type.GetType and the loaded assemblies.
 namespace Telerik.Utilities
 {
     using System;
     using System.Reflection;
+    using System.Web.Compilation;
+    using System.Web.Hosting;
 
     /// <summary>
     /// Resolves type names.
@@ -27,7 +29,11 @@ namespace Telerik.Utilities
         /// <param name="ignoreCase">Whether the name is compared without case.</param>
         public static Type ResolveType(string typeName, bool throwOnError, bool ignoreCase)
         {
-            Type type = Type.GetType(typeName, false, ignoreCase);
+            Type type = HostingEnvironment.IsHosted ? BuildManager.GetType(typeName, false, ignoreCase) : null;
+            if (type == null)
+            {
+                type = Type.GetType(typeName, false, ignoreCase);
+            }
             if (type == null)
             {
                 string name = typeName.Split(',')[0].Trim();

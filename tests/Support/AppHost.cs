@@ -4,12 +4,23 @@ namespace Cms.Web.UI.Tests
 {
     using System;
     using System.Reflection;
+    using System.Web;
 
     /// <summary>
     /// Runs test bodies inside the ASP.NET application domain that ApplicationHost creates for example/.
     /// </summary>
     public sealed class AppHost : MarshalByRefObject
     {
+        /// <summary>
+        /// Starts the application as the host does, with one request through the ASP.NET pipeline (this compiles App_Code).
+        /// </summary>
+        public void Start()
+        {
+            TestWorkerRequest request = new TestWorkerRequest("GET", "/Default.aspx", null, null);
+            HttpRuntime.ProcessRequest(request);
+            request.Ended.WaitOne(TimeSpan.FromMinutes(2));
+        }
+
         /// <summary>
         /// Runs the method and returns the text of its failure, or null when it passed.
         /// </summary>

@@ -1,6 +1,7 @@
 namespace Cms.Web.UI.Tests
 {
     using System;
+    using System.Web;
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
 
@@ -25,6 +26,7 @@ namespace Cms.Web.UI.Tests
         protected override void FrameworkInitialize()
         {
             base.FrameworkInitialize();
+            this.AppRelativeVirtualPath = VirtualPathUtility.ToAppRelative(this.Context.Request.FilePath);
             this.Controls.Add(new LiteralControl("<!DOCTYPE html><html>"));
             this.Controls.Add(new HtmlHead());
             this.Controls.Add(new LiteralControl("<body>"));

@@ -37,6 +37,8 @@ namespace Cms.Web.UI.Tests
 
         internal Response Response { get; private set; }
 
+        internal System.Threading.ManualResetEvent Ended { get; } = new System.Threading.ManualResetEvent(false);
+
         public override string GetUriPath() { return this.path; }
         public override string GetQueryString() { return this.query; }
         public override string GetRawUrl() { return this.query.Length == 0 ? this.path : this.path + "?" + this.query; }
@@ -101,6 +103,7 @@ namespace Cms.Web.UI.Tests
             this.Response.Html = Encoding.UTF8.GetString(this.Response.Body);
             string type;
             this.Response.ContentType = this.Response.Headers.TryGetValue("Content-Type", out type) ? type : null;
+            this.Ended.Set();
         }
     }
 }

@@ -56,6 +56,7 @@ namespace Cms.Web.UI.Tests
                         File.Copy(file, Path.Combine(bin, Path.GetFileName(file)), true);
                     }
                     host = (AppHost)ApplicationHost.CreateApplicationHost(typeof(AppHost), "/", AppRoot);
+                    host.Start();
                 }
             }
             string error = host.Invoke(body.Method.DeclaringType.AssemblyQualifiedName, body.Method.MetadataToken);
