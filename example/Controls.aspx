@@ -36,7 +36,7 @@
 <asp:PlaceHolder ID="hints" runat="server" />
 
 <h2>HyperLink through HyperLinkControlAdapter</h2>
-<asp:HyperLink ID="imageLink" runat="server" NavigateUrl="~/Default.aspx" ImageUrl="~/Templates/home.gif" Text="Home" ToolTip="Back home" />
+<asp:HyperLink ID="imageLink" runat="server" NavigateUrl="~/Default.aspx" Text="Home" ToolTip="Back home" />
 
 <p><asp:Button ID="post" runat="server" Text="Post back" /></p>
 </form>

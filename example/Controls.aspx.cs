@@ -10,12 +10,13 @@ using Telerik.Cms.Web.UI;
 public partial class ControlsPage : Page
 {
     /// <summary>
-    /// Gives the literal its type, builds the hint list on every request and binds the data on
-    /// the first one.
+    /// Gives the literal its type and the link its image, builds the hint list on every request
+    /// and binds the data on the first one.
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
         this.price.FormattedObjectType = typeof(decimal);
+        this.imageLink.ImageUrl = this.ClientScript.GetWebResourceUrl(typeof(HelpBox), "Telerik.Cms.Web.UI.Resources.Images.Help.gif");
         this.BindHints();
         if (!this.IsPostBack)
         {

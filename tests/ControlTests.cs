@@ -123,8 +123,8 @@ namespace Cms.Web.UI.Tests
         {
             WebHost.Test(() =>
             {
-                Assert.Contains(
-                    "<a id=\"imageLink\" title=\"Back home\" href=\"Default.aspx\"><img title=\"Back home\" src=\"Templates/home.gif\" alt=\"Home\" /></a>",
+                Assert.Matches(
+                    "<a id=\"imageLink\" title=\"Back home\" href=\"Default.aspx\"><img title=\"Back home\" src=\"/WebResource.axd\\?d=[^\"]+\" alt=\"Home\" /></a>",
                     Serve("/Controls.aspx").Html);
 
                 ProbeLink link = null;
