@@ -201,13 +201,13 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Captcha
                 this.template.InstantiateIn(container);
             }
 
-            this.image = ControlHelper.GetChildControl<Image>(container, CaptchaProtector.ImageID);
+            this.image = CaptchaProtector.Find<Image>(container, CaptchaProtector.ImageID);
             if (this.image == null)
             {
                 throw new TemplateException(null, typeof(Image).FullName, CaptchaProtector.ImageID);
             }
 
-            this.textBox = ControlHelper.GetChildControl<TextBox>(container, CaptchaProtector.TextBoxID);
+            this.textBox = CaptchaProtector.Find<TextBox>(container, CaptchaProtector.TextBoxID);
             if (this.textBox == null)
             {
                 throw new TemplateException(null, typeof(TextBox).FullName, CaptchaProtector.TextBoxID);
@@ -233,7 +233,7 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Captcha
                 this.textBox.AccessKey = this.textBoxAccessKey;
             }
 
-            Label label = ControlHelper.GetChildControl<Label>(container, CaptchaProtector.LabelID);
+            Label label = CaptchaProtector.Find<Label>(container, CaptchaProtector.LabelID);
             if (label != null)
             {
                 label.Text = this.textBoxLabel;
@@ -249,7 +249,7 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Captcha
         /// </summary>
         public void LoadPostBackData(Control container)
         {
-            TextBox answer = ControlHelper.GetChildControl<TextBox>(container, CaptchaProtector.TextBoxID);
+            TextBox answer = CaptchaProtector.Find<TextBox>(container, CaptchaProtector.TextBoxID);
             if (answer != null)
             {
                 this.postData = answer.Text;
@@ -327,6 +327,15 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Captcha
             {
                 this.image.ImageUrl = string.Format(CaptchaProtector.ImageUrlFormat, next.UniqueId);
             }
+        }
+
+        /// <summary>
+        /// Finds a control of the layout by type and ID anywhere under the container, which need
+        /// not sit in a page yet.
+        /// </summary>
+        private static T Find<T>(Control container, string id) where T : Control
+        {
+            return ControlUtils.FindControls<T>(container).Find(c => c.ID == id);
         }
 
         #endregion
