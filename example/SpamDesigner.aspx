@@ -1,0 +1,12 @@
+<%@ Page Language="C#" CodeFile="SpamDesigner.aspx.cs" Inherits="SpamDesignerPage" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title>Spam protector designer</title></head>
+<body>
+    <h1>Spam protector designer</h1>
+    <form id="form1" runat="server">
+        <design:SpamProtectorControlDesigner ID="designer" runat="server"
+            ItemTemplatePath="~/Templates/SpamProtectorDesigner.ascx" />
+    </form>
+</body>
+</html>
