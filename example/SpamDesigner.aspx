@@ -5,8 +5,7 @@
 <body>
     <h1>Spam protector designer</h1>
     <form id="form1" runat="server">
-        <design:SpamProtectorControlDesigner ID="designer" runat="server"
-            ItemTemplatePath="~/Templates/SpamProtectorDesigner.ascx" />
+        <design:SpamProtectorControlDesigner ID="designer" runat="server" />
     </form>
 </body>
 </html>

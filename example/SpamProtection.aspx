@@ -5,8 +5,8 @@
 <body>
     <h1>Spam protection</h1>
     <form id="form1" runat="server">
-        <spam:SpamProtector ID="protector" runat="server" EnableCaptcha="true" EnableAutoDiscovery="true"
-            EnableHiddenTextBox="true" EnableMinTimeout="true" MinTimeout="5" />
+        <spam:SpamProtector ID="protector" runat="server" EnableAutoDiscovery="true" EnableHiddenTextBox="true"
+            EnableMinTimeout="true" MinTimeout="5" EnableCaptcha="true" />
         <asp:Button ID="send" runat="server" Text="Send" OnClick="Send_Click" />
         <asp:Label ID="result" runat="server" />
     </form>
