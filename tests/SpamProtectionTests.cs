@@ -64,7 +64,7 @@ namespace Cms.Web.UI.Tests
         {
             TestWorkerRequest request = new TestWorkerRequest("GET", pathAndQuery, null, null);
             HttpRuntime.ProcessRequest(request);
-            Assert.True(SpinWait.SpinUntil(() => request.Response.Body != null, 10000));
+            Assert.True(request.Ended.WaitOne(TimeSpan.FromSeconds(30)));
             return request.Response;
         }
 
