@@ -4,7 +4,6 @@ namespace Cms.Web.UI.Tests
     using System.Collections.Specialized;
     using System.Text;
     using System.Text.RegularExpressions;
-    using System.Threading;
     using System.Web;
     using System.Web.UI.Adapters;
     using System.Web.UI.WebControls;
@@ -156,10 +155,7 @@ namespace Cms.Web.UI.Tests
             }
             TestWorkerRequest request = new TestWorkerRequest(body == null ? "GET" : "POST", path, body, body == null ? null : "application/x-www-form-urlencoded");
             HttpRuntime.ProcessRequest(request);
-            for (int i = 0; i < 600 && request.Response.Html == null; i++)
-            {
-                Thread.Sleep(50);
-            }
+            Assert.True(request.Ended.WaitOne(TimeSpan.FromSeconds(30)));
             Assert.True(request.Response.StatusCode == 200, request.Response.Html);
             return request.Response;
         }

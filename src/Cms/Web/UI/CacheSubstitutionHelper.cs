@@ -180,6 +180,7 @@ namespace Telerik.Cms.Web.UI
                     control = this.substControl.Clone();
                     control.Output = writer;// to avoid infinit cycle
                     control.IsSubstitution = true;// to avoid infinit cycle
+                    control.Page = workerPage; // the clone copied the cached page, which renders no form now
 
                     workerPage.Controls.Add(form);
 
