@@ -131,9 +131,11 @@ namespace Cms.Web.UI.Tests
                 {
                     link = new ProbeLink { ID = "link", NavigateUrl = "/Default.aspx", ImageUrl = "/home.gif", Text = "Home" };
                     p.Form.Controls.Add(link);
+                    p.Form.Controls.Add(new HyperLink { ID = "plain", NavigateUrl = "/Default.aspx", Text = "Plain" });
                 }));
                 Assert.IsType<HyperLinkControlAdapter>(link.UsedAdapter);
                 Assert.Contains("<a id=\"link\" href=\"/Default.aspx\"><img src=\"/home.gif\" alt=\"Home\" /></a>", page.Html);
+                Assert.Contains("<a id=\"plain\" href=\"/Default.aspx\">Plain</a>", page.Html);
             });
         }
 

@@ -37,7 +37,16 @@ namespace Telerik.Cms.Web.UI.Adapters
                     control.RenderEndTag(writer);
                 }
                 else {
-                    base.Render(writer);
+                    // Mono's WebControl.Render hands a control that has an adapter back to the
+                    // adapter, so base.Render would recurse without end: render the link here.
+                    control.RenderBeginTag(writer);
+                    if (control.HasControls()) {
+                        this.RenderChildren(writer);
+                    }
+                    else {
+                        writer.Write(control.Text);
+                    }
+                    control.RenderEndTag(writer);
                 }
             }
         }
