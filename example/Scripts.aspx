@@ -16,10 +16,10 @@
         <asp:Button ID="saveButton" runat="server" Text="Save" OnClick="SaveButton_Click" />
 
         <h2>HelpBox, LabelHelpBox, LabelToolTip, FormItemHelp</h2>
-        <p>HelpBox <cms:HelpBox ID="helpBox" runat="server" CssClass="help">HelpBox's help.</cms:HelpBox></p>
-        <p><cms:LabelHelpBox ID="nameHelp" runat="server" Text="Name" TargetID="nameBox" HelpBoxCssClass="help">LabelHelpBox's help.</cms:LabelHelpBox>
-            <input id="nameBox" runat="server" type="text" /></p>
-        <p>LabelToolTip <cms:LabelToolTip ID="toolTip" runat="server" ToolTipTitle="Tooltip" ToolTipText="LabelToolTip's help." /></p>
+        <div>HelpBox <cms:HelpBox ID="helpBox" runat="server" CssClass="help">HelpBox's help.</cms:HelpBox></div>
+        <div><cms:LabelHelpBox ID="nameHelp" runat="server" Text="Name" TargetID="nameBox" HelpBoxCssClass="help">LabelHelpBox's help.</cms:LabelHelpBox>
+            <input id="nameBox" runat="server" type="text" /></div>
+        <div>LabelToolTip <cms:LabelToolTip ID="toolTip" runat="server" ToolTipTitle="Tooltip" ToolTipText="LabelToolTip's help." /></div>
         <cms:FormItemHelp ID="itemHelp" runat="server" Text="FormItemHelp's help." />
 
         <h2>Dialog</h2>
@@ -31,11 +31,11 @@
 
         <h2>MonitorChanges</h2>
         <p>Change a field, then leave the page through <a id="leaveLink" href="Default.aspx">this link</a>: the browser asks first.
-            A submit or the bypass button does not ask.</p>
+            A submit or the link passed to MonitorChanges.BypassButtons does not ask.</p>
         <asp:TextBox ID="title" runat="server" />
         <asp:CheckBox ID="published" runat="server" Text="Published" />
         <asp:Button ID="submitButton" runat="server" Text="Submit" />
-        <asp:Button ID="bypassButton" runat="server" Text="Leave without asking" OnClientClick="location.href = 'Default.aspx'; return false;" />
+        <asp:LinkButton ID="bypassButton" runat="server" Text="Post back through a link" />
 
         <h2>ValueSelector</h2>
         <asp:PlaceHolder ID="selectorHolder" runat="server" />

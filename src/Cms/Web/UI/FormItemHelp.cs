@@ -90,6 +90,7 @@ namespace Telerik.Cms.Web.UI
             output.AddAttribute(eventProp, "return escape('txt_" + this.ClientID + "')");
 
             output.RenderBeginTag(HtmlTextWriterTag.Img);
+            output.RenderEndTag();
 
             output.AddAttribute(HtmlTextWriterAttribute.Id, "txt_" + this.ClientID);
             // The "inv" class is on the div that holds the help text the image's handler refers
