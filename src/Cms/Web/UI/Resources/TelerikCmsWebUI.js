@@ -225,8 +225,3 @@ TelerikCmsWebUI.ValueSelector.prototype =
 };
 
 TelerikCmsWebUI.ValueSelector.registerClass("TelerikCmsWebUI.ValueSelector", Sys.UI.Behavior);
-
-if (typeof (Sys) !== "undefined")
-{
-    Sys.Application.notifyScriptLoaded();
-}
