@@ -5,7 +5,6 @@
 <body>
     <h1>Spam protector designer</h1>
     <form id="form1" runat="server">
-        <design:SpamProtectorControlDesigner ID="designer" runat="server" />
     </form>
 </body>
 </html>

@@ -1,20 +1,21 @@
 using System;
 using System.Web.UI;
-using Telerik.Framework.Web;
+using Telerik.Framework.Web.Design;
 using Telerik.Web.UI.SpamProtection;
 
 /// <summary>
-/// Gives the designer its template and, on the first request, a SpamProtector to edit; postbacks
-/// edit the copy the designer keeps in its control state.
+/// Adds the designer that the host maps for SpamProtector and, on the first request, a SpamProtector to edit;
+/// postbacks edit the copy the designer keeps in its control state.
 /// </summary>
 public partial class SpamDesignerPage : Page
 {
+    private ControlDesigner designer;
+
     protected void Page_Init(object sender, EventArgs e)
     {
-        // Set as ItemTemplate rather than ItemTemplatePath: under Mono a Page.LoadTemplate
-        // template builds its controls only once it joins the page, after the designer has
-        // looked them up; ControlUtils' template builds them at once.
-        this.designer.ItemTemplate = ControlUtils.GetTemplate("~/Templates/SpamProtectorDesigner.ascx", null, this.GetType());
+        this.designer = ControlDesigner.GetControlDesigner(typeof(SpamProtector));
+        this.designer.ID = "designer";
+        this.form1.Controls.Add(this.designer);
     }
 
     protected void Page_Load(object sender, EventArgs e)

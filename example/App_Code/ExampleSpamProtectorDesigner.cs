@@ -1,6 +1,7 @@
 namespace Example
 {
     using Telerik.Cms.Web.UI.SpamProtection.Design;
+    using Telerik.Framework.Web;
 
     /// <summary>
     /// The example host's designer of SpamProtector, mapped in web.config (frameworkConfig/controlDesigners) so that it
@@ -13,7 +14,9 @@ namespace Example
         /// </summary>
         public ExampleSpamProtectorDesigner()
         {
-            this.ItemTemplatePath = "~/Templates/SpamProtectorDesigner.ascx";
+            // A template from ControlUtils builds its controls as soon as it is instantiated, before the designer looks
+            // them up (under Mono, a Page.LoadTemplate template builds them only once it joins the page).
+            this.ItemTemplate = ControlUtils.GetTemplate("~/Templates/SpamProtectorDesigner.ascx", null, typeof(ExampleSpamProtectorDesigner));
         }
     }
 }
