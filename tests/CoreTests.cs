@@ -143,12 +143,12 @@ namespace Cms.Web.UI.Tests
         [Fact]
         public void GetControlDesigner_prefers_the_designer_mapped_in_web_config_over_the_attribute()
         {
-            WebHost.Test(() =>
+            WebHost.Test(() => WebHost.Run("/SpamDesigner.aspx", c =>
             {
                 Assert.Equal("Example.ExampleSpamProtectorDesigner", ControlDesigner.GetControlDesigner(typeof(SpamProtector)).GetType().FullName);
                 Assert.IsType<SpamProtectorControlDesigner>(ControlDesigner.GetControlDesigner(typeof(DerivedProtector)));
                 Assert.Null(ControlDesigner.GetControlDesigner(typeof(Label)));
-            });
+            }));
         }
 
         public class DerivedProtector : SpamProtector
