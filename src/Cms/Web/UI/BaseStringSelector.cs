@@ -272,7 +272,7 @@ namespace Telerik.Cms.Web.UI
             // The data source uses Manager as its instance instead of constructing TypeName
             // itself.
             dataSource.ObjectCreating += new ObjectDataSourceObjectEventHandler(this.DataSource_ObjectCreating);
-            this.container.Controls.Add(dataSource);
+            this.container.TemplateContainer.Controls.Add(dataSource);
 
             // The template's list must hold at least two items: index 0 means "all" and index 1
             // means "specific".

@@ -230,7 +230,7 @@ namespace Telerik.Cms.Web.UI
             {
                 // Reads the field, not the Container property, so it is null until
                 // CreateChildControls has built the container.
-                return this.container.PageRepeaterHyperLink;
+                return this.container == null ? null : this.container.PageRepeaterHyperLink;
             }
         }
 
@@ -245,7 +245,7 @@ namespace Telerik.Cms.Web.UI
         {
             get
             {
-                return this.container.PagerRepeaterLinkButton;
+                return this.container == null ? null : this.container.PagerRepeaterLinkButton;
             }
         }
 
