@@ -11,7 +11,8 @@
         <asp:Button ID="apply" runat="server" Text="Apply" />
         <p>Changes this request: <asp:Literal ID="changes" runat="server" Text="0" /></p>
         <p>Designed pager: <asp:Literal ID="values" runat="server" /></p>
-        <p>ControlDesigner.GetControlDesigner(typeof(SpamProtector)): <asp:Literal ID="spamDesigner" runat="server" /></p>
+        <p>ControlDesigner.GetControlDesigner(typeof(SpamProtector)), where web.config's mapping wins over the attribute:
+            <asp:Literal ID="spamDesigner" runat="server" /></p>
     </form>
 </body>
 </html>

@@ -4,6 +4,7 @@ namespace Example
     using System.ComponentModel;
     using System.Web;
     using System.Web.UI;
+    using Telerik.Cms.Web.UI.SpamProtection.Design;
     using Telerik.Framework.Web.Design;
     using Telerik.Web.UI.SpamProtection;
 
@@ -24,7 +25,8 @@ namespace Example
                 this.properties.DesignedControl = new CatalogPager();
             }
 
-            this.spamDesigner.Text = ControlDesigner.GetControlDesigner(typeof(SpamProtector)).GetType().FullName;
+            ControlDesigner designer = ControlDesigner.GetControlDesigner(typeof(SpamProtector));
+            this.spamDesigner.Text = string.Format("{0} (a {1}: {2})", designer.GetType().FullName, typeof(SpamProtectorControlDesigner).Name, designer is SpamProtectorControlDesigner);
         }
 
         /// <summary>

@@ -1,7 +1,12 @@
 namespace Cms.Web.UI.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Collections.Specialized;
+    using System.Drawing;
+    using System.Linq;
+    using System.Text.RegularExpressions;
+    using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using Telerik.Cms.Web.UI;
@@ -10,7 +15,7 @@ namespace Cms.Web.UI.Tests
     public class DesignerTests
     {
         [Fact]
-        public void Explore()
+        public void PropertyView_lists_a_pager_and_applies_text_enum_and_colour_edits_that_survive_postbacks()
         {
             WebHost.Test(() =>
             {
@@ -21,21 +26,229 @@ namespace Cms.Web.UI.Tests
                     PropertyView view = new PropertyView { ID = "view" };
                     p.Form.Controls.Add(view);
                     view.PropertyChanged += (s, e) => changes++;
-                    if (!p.IsPostBack) view.DesignedControl = new Pager();
+                    if (!p.IsPostBack)
+                    {
+                        view.DesignedControl = new Pager();
+                    }
                     p.PreRendered += (s, e) => designed = (Pager)view.DesignedControl;
                 };
+
                 Response r = WebHost.Get(new TestPage(build));
-                r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { "view$CssClass", "big" }, { "view$BorderStyle", "4" } });
-                System.IO.File.WriteAllText("/tmp/dx/out2.html", r.Html);
-                Assert.Equal(2, changes);
+                // One panel per category, the first expanded and starting with the default property; labels
+                // keep their text before the help link, whose tooltip holds the description.
+                string[] captions = Regex.Matches(r.Html, "class=\"caption\"[^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+                Assert.Equal(captions.Distinct(), captions);
+                Assert.Contains("Appearance", captions);
+                Assert.Matches("id=\"view_pnl0_content\" class=\"content\">\\s*<ol><li class=\"default\"><label id=\"view_lblID\">ID<", r.Html);
+                Assert.Contains("id=\"view_pnl1_content\" class=\"content\" style=\"display:none;\"", r.Html);
+                Assert.Contains("<label id=\"view_lblLayoutTemplatePath\">LayoutTemplatePath<a id=\"view_linkLayoutTemplatePath\"", r.Html);
+                Assert.Contains("The path of the pager's layout template.", r.Html);
+                string red = Regex.Match(r.Html, "title=\"Red\" onclick=\"document.getElementById\\(&#39;view_BackColor&#39;\\).value=&#39;(#[0-9A-F]{6})&#39;").Groups[1].Value;
+                Assert.Equal(Color.Red.ToArgb(), ColorTranslator.FromHtml(red).ToArgb());
+
+                r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { "view$CssClass", "big" }, { "view$BorderStyle", "4" }, { "view$BackColor", red } });
+                Assert.Equal(3, changes);
                 Assert.Equal("big", designed.CssClass);
                 Assert.Equal(BorderStyle.Solid, designed.BorderStyle);
+                Assert.Equal(Color.Red.ToArgb(), designed.BackColor.ToArgb());
+                Assert.Contains("value=\"big\" name=\"view$CssClass\"", r.Html);
+
                 changes = 0;
-                r = WebHost.Post(new TestPage(build), r, null);
+                WebHost.Post(new TestPage(build), r, null);
                 Assert.Equal(0, changes);
                 Assert.Equal("big", designed.CssClass);
                 Assert.Equal(BorderStyle.Solid, designed.BorderStyle);
             });
+        }
+
+        [Fact]
+        public void PropertyView_edits_font_sub_properties_and_the_breadcrumb_leads_back()
+        {
+            WebHost.Test(() =>
+            {
+                PropertyView view = null;
+                Action<TestPage> build = p =>
+                {
+                    view = new PropertyView { ID = "view" };
+                    p.Form.Controls.Add(view);
+                    if (!p.IsPostBack)
+                    {
+                        view.DesignedControl = new Pager();
+                    }
+                };
+
+                Response r = WebHost.Get(new TestPage(build));
+                string edit = Regex.Match(r.Html, "id=\"view_Font\" />.*?__doPostBack\\(&#39;([^&]*)&#39;").Groups[1].Value;
+                r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { "__EVENTTARGET", edit }, { "__EVENTARGUMENT", string.Empty } });
+                Assert.Equal("Pager.Font", view.PropertyPath);
+                Assert.Contains("<span class=\"selected\">Font (System.Web.UI.WebControls.FontInfo)</span>", r.Html);
+                Assert.Contains("name=\"view$Bold\"", r.Html);
+                Assert.DoesNotContain("name=\"view$CssClass\"", r.Html);
+
+                r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { "view$Bold", "True" } });
+                Assert.True(((Pager)view.DesignedControl).Font.Bold);
+
+                string root = Regex.Match(r.Html, "<div class=\"breadCrumb\"><a[^>]*__doPostBack\\(&#39;([^&]*)&#39;[^>]*>Pager</a>").Groups[1].Value;
+                r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { "__EVENTTARGET", root }, { "__EVENTARGUMENT", string.Empty } });
+                Assert.Equal("Pager", view.PropertyPath);
+                Assert.Matches("<div class=\"breadCrumb\"><a [^>]*>Pager</a></div>", r.Html);
+                Assert.Contains("name=\"view$CssClass\"", r.Html);
+            });
+        }
+
+        [Fact]
+        public void PropertyEditorDialog_submit_raises_PropertyChanged_with_the_value_and_dependent_properties_and_cancel_does_not()
+        {
+            WebHost.Test(() =>
+            {
+                List<PropertyValueChangedEventArgs> raised = new List<PropertyValueChangedEventArgs>();
+                Action<TestPage> build = p =>
+                {
+                    Label target = new Label { ID = "target", CssClass = "warn" };
+                    PropertyEditorDialog dialog = new PropertyEditorDialog { ID = "dialog", TypeContainer = target };
+                    p.Form.Controls.Add(target);
+                    p.Form.Controls.Add(dialog);
+                    dialog.PropertyChanged += (s, e) => raised.Add(e);
+                    p.Loaded += (s, e) =>
+                    {
+                        if (!p.IsPostBack)
+                        {
+                            dialog.Show("ToolTip", typeof(TextEditor).AssemblyQualifiedName, "old", target);
+                        }
+                    };
+                };
+
+                Response shown = WebHost.Get(new TestPage(build));
+                Match text = Regex.Match(shown.Html, "<input[^>]*value=\"old\"[^>]*name=\"([^\"]*)\"");
+                Assert.True(text.Success);
+                string submit = Regex.Match(shown.Html, "id=\"([^\"]*submitButton)\"").Groups[1].Value.Replace('_', '$');
+                string cancel = Regex.Match(shown.Html, "id=\"([^\"]*cancelButton)\"").Groups[1].Value.Replace('_', '$');
+
+                Response r = WebHost.Post(new TestPage(build), shown, new NameValueCollection { { text.Groups[1].Value, "new" }, { "__EVENTTARGET", submit }, { "__EVENTARGUMENT", string.Empty } });
+                PropertyValueChangedEventArgs args = Assert.Single(raised);
+                Assert.Equal("ToolTip", args.PropertyName);
+                Assert.Equal("new", args.PropertyValue);
+                Assert.Equal("warn", args.DependentProperties["CssClass"]);
+                Assert.DoesNotContain("submitButton", r.Html);
+
+                raised.Clear();
+                r = WebHost.Post(new TestPage(build), shown, new NameValueCollection { { text.Groups[1].Value, "new" }, { "__EVENTTARGET", cancel }, { "__EVENTARGUMENT", string.Empty } });
+                Assert.Empty(raised);
+                Assert.DoesNotContain("submitButton", r.Html);
+            });
+        }
+
+        [Fact]
+        public void PropertyEditorDialog_throws_PropertyRequiredException_for_a_dependent_property_the_container_lacks()
+        {
+            WebHost.Test(() =>
+            {
+                Exception error = null;
+                WebHost.Get(new TestPage(p =>
+                {
+                    PropertyEditorDialog dialog = new PropertyEditorDialog { ID = "dialog" };
+                    p.Form.Controls.Add(dialog);
+                    p.Loaded += (s, e) =>
+                    {
+                        dialog.Show("Text", typeof(MissingDependencyEditor).AssemblyQualifiedName, null, new Label());
+                        error = Record.Exception(() => dialog.Controls.Count);
+                    };
+                }));
+                Assert.IsType<PropertyEditorDialog.PropertyRequiredException>(error);
+                Assert.Contains("Missing", error.Message);
+            });
+        }
+
+        [Fact]
+        public void BaseStringSelector_value_follows_the_checked_rows_and_the_all_switch_clears_it()
+        {
+            WebHost.Test(() => AssertSelector(
+                () => new BaseStringSelector { TemplatePath = "~/Templates/Selectors/BaseStringSelectorTemplate.ascx", TypeName = "Example.Catalog", SelectedMethod = "GetEntries", Value = new[] { "Events" } },
+                "StringValue",
+                (rows, value) => Assert.Equal(new[] { rows[0], rows[2] }, (string[])value)));
+        }
+
+        [Fact]
+        public void BaseGuidSelector_value_follows_the_checked_rows_and_the_all_switch_clears_it()
+        {
+            WebHost.Test(() => AssertSelector(
+                () => new BaseGuidSelector { TemplatePath = "~/Templates/Selectors/BaseGuidSelectorTemplate.ascx", TypeName = "Example.Catalog", SelectedMethod = "GetEntries", Value = new[] { new Guid("0b6c1f0e-1d1e-4d38-9a55-6f7a35c3e002") } },
+                "ParentID",
+                (rows, value) => Assert.Equal(new[] { new Guid(rows[0]), new Guid(rows[2]) }, (Guid[])value)));
+        }
+
+        /// <summary>
+        /// Starts the selector with the second catalog row as its value, ticks rows 1 and 3 (so the second is
+        /// dropped), then switches to "all" while ticking row 4.
+        /// </summary>
+        private static void AssertSelector(Func<Control> create, string attribute, Action<string[], object> assertTicked)
+        {
+            IWebUITypeEditor selector = null;
+            object value = null;
+            Action<TestPage> build = p =>
+            {
+                Control control = create();
+                control.ID = "sel";
+                selector = (IWebUITypeEditor)control;
+                p.Form.Controls.Add(control);
+                p.PreRendered += (s, e) => value = p.IsPostBack ? selector.Value : null;
+            };
+
+            Response r = WebHost.Get(new TestPage(build));
+            MatchCollection rows = Regex.Matches(r.Html, "<span " + attribute + "=\"([^\"]*)\"><input[^>]*name=\"([^\"]*)\"");
+            Assert.Equal(4, rows.Count);
+            string[] values = rows.Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            string list = Regex.Match(r.Html, "type=\"radio\" name=\"([^\"]*)\" value=\"specific\" checked=\"checked\"").Groups[1].Value;
+            Assert.NotEmpty(list);
+
+            r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { list, "specific" }, { rows[0].Groups[2].Value, "on" }, { rows[2].Groups[2].Value, "on" } });
+            assertTicked(values, value);
+
+            r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { list, "all" }, { rows[0].Groups[2].Value, "on" }, { rows[3].Groups[2].Value, "on" } });
+            Assert.Empty((Array)value);
+            Assert.Contains("aspNetDisabled", Regex.Match(r.Html, "<div id=\"[^\"]*repeaterPanel\"[^>]*>").Value);
+        }
+
+        /// <summary>
+        /// A text editor that needs the container's CssClass.
+        /// </summary>
+        public class TextEditor : WebUITypeEditor<string>, IControlPropertyEditor
+        {
+            private readonly TextBox text = new TextBox { ID = "text" };
+
+            public TextEditor()
+            {
+                this.DependentProperties = new Dictionary<string, object> { { this.DependencyName, null } };
+            }
+
+            public IDictionary<string, object> DependentProperties { get; private set; }
+
+            public override string Value
+            {
+                get { return this.text.Text; }
+                set { this.text.Text = value; }
+            }
+
+            protected virtual string DependencyName
+            {
+                get { return "CssClass"; }
+            }
+
+            protected override void CreateChildControls()
+            {
+                this.Controls.Add(this.text);
+            }
+        }
+
+        /// <summary>
+        /// An editor that needs a property no control has.
+        /// </summary>
+        public class MissingDependencyEditor : TextEditor
+        {
+            protected override string DependencyName
+            {
+                get { return "Missing"; }
+            }
         }
     }
 }
