@@ -3,10 +3,12 @@ namespace Cms.Web.UI.Tests
     using System;
     using System.Collections.Generic;
     using System.Collections.Specialized;
+    using System.ComponentModel;
     using System.Drawing;
     using System.Linq;
     using System.Text.RegularExpressions;
     using System.Web;
+    using System.Web.Compilation;
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using Telerik.Cms.Web.UI;
@@ -135,6 +137,56 @@ namespace Cms.Web.UI.Tests
                 r = WebHost.Post(new TestPage(build), shown, new NameValueCollection { { text.Groups[1].Value, "new" }, { "__EVENTTARGET", cancel }, { "__EVENTARGUMENT", string.Empty } });
                 Assert.Empty(raised);
                 Assert.DoesNotContain("submitButton", r.Html);
+            });
+        }
+
+        [Fact]
+        public void PropertyView_opens_configured_and_attributed_selectors_in_the_dialog_and_applies_what_is_ticked()
+        {
+            WebHost.Test(() =>
+            {
+                Control designed = null;
+                int changes = 0;
+                Action<TestPage> build = p =>
+                {
+                    PropertyView view = new PropertyView { ID = "view" };
+                    p.Form.Controls.Add(view);
+                    view.PropertyChanged += (s, e) => changes++;
+                    if (!p.IsPostBack)
+                    {
+                        view.DesignedControl = (Control)Activator.CreateInstance(BuildManager.GetType("Example.CatalogPager", true));
+                    }
+                    p.PreRendered += (s, e) => designed = view.DesignedControl;
+                };
+                Func<Response, string, NameValueCollection> click = (page, near) => new NameValueCollection
+                {
+                    { "__EVENTTARGET", Regex.Match(page.Html, Regex.Escape(near) + ".*?__doPostBack\\(&#39;([^&]*)&#39;").Groups[1].Value },
+                    { "__EVENTARGUMENT", string.Empty }
+                };
+
+                // The attributed editor (WebEditor) opens; two ticked rows are submitted.
+                Response r = WebHost.Get(new TestPage(build));
+                r = WebHost.Post(new TestPage(build), r, click(r, "id=\"view_Names\""));
+                MatchCollection rows = Regex.Matches(r.Html, "<span StringValue=\"([^\"]*)\"><input[^>]*name=\"([^\"]*)\"");
+                NameValueCollection fields = new NameValueCollection
+                {
+                    { Regex.Match(r.Html, "type=\"radio\" name=\"([^\"]*)\" value=\"specific\"").Groups[1].Value, "specific" },
+                    { rows[0].Groups[2].Value, "on" },
+                    { rows[3].Groups[2].Value, "on" },
+                    { "__EVENTTARGET", Regex.Match(r.Html, "id=\"([^\"]*submitButton)\"").Groups[1].Value.Replace('_', '$') },
+                    { "__EVENTARGUMENT", string.Empty }
+                };
+                r = WebHost.Post(new TestPage(build), r, fields);
+                Assert.Equal(1, changes);
+                Assert.Equal(new[] { rows[0].Groups[1].Value, rows[3].Groups[1].Value }, (string[])TypeDescriptor.GetProperties(designed)["Names"].GetValue(designed));
+
+                // Right after, the configured editor (web.config) opens in its place, and the grid can still
+                // drill into Font while it is open.
+                r = WebHost.Post(new TestPage(build), r, click(r, "id=\"view_Ids\""));
+                Assert.Equal(4, Regex.Matches(r.Html, "<span ParentID=").Count);
+                r = WebHost.Post(new TestPage(build), r, click(r, "id=\"view_Font\""));
+                Assert.Contains("name=\"view$Bold\"", r.Html);
+                Assert.Equal(4, Regex.Matches(r.Html, "<span ParentID=").Count);
             });
         }
 

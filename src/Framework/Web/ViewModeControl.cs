@@ -142,6 +142,22 @@ namespace Telerik.Framework.Web
             }
         }
 
+        /// <summary>
+        /// A child removed while the view rebuilds its children no longer takes part in control
+        /// state. Mono's page keeps a removed control registered and hands saved control states
+        /// out by registration order, so the control that replaces it would otherwise get the
+        /// state of whatever was registered after it.
+        /// </summary>
+        protected override void RemovedControl(Control control)
+        {
+            if (this.Page != null && this.Page.RequiresControlState(control))
+            {
+                this.Page.UnregisterRequiresControlState(control);
+            }
+
+            base.RemovedControl(control);
+        }
+
         #endregion
     }
 }
