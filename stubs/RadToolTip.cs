@@ -64,6 +64,7 @@ namespace Telerik.Web.UI
         /// </summary>
         protected override void Render(HtmlTextWriter writer)
         {
+            this.EnsureID();
             this.Style["display"] = "none";
             this.Style["position"] = "absolute";
             this.Attributes["class"] = "tooltip";
