@@ -412,4 +412,287 @@ namespace Telerik.Cms.Web.UI
             }
         }
     }	
+
+    /// <summary>
+    /// A step-by-step form: each <see cref="CmsWizardStep"/> is a view of an inner
+    /// <see cref="System.Web.UI.WebControls.MultiView"/>, only the active one is rendered, and
+    /// Previous, Next and Finish buttons move between the steps.
+    /// </summary>
+    [ParseChildren(true)]
+    [PersistChildren(false)]
+    public class CmsWizard : CompositeControl
+    {
+        private static readonly object ActiveStepChangedKey = new object();
+        private static readonly object FinishButtonClickKey = new object();
+
+        private MultiView multiView;
+        private CmsWizardStepCollection wizardSteps;
+        private Button previousButton;
+        private Button nextButton;
+        private Button finishButton;
+
+        /// <summary>
+        /// Gets the steps of the wizard, in order; in markup they are the children of the
+        /// &lt;WizardSteps&gt; element.
+        /// </summary>
+        [PersistenceMode(PersistenceMode.InnerProperty)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        [Browsable(false)]
+        public CmsWizardStepCollection WizardSteps
+        {
+            get
+            {
+                if (this.wizardSteps == null)
+                {
+                    this.wizardSteps = new CmsWizardStepCollection(this);
+                }
+                return this.wizardSteps;
+            }
+        }
+
+        /// <summary>
+        /// Gets the multi view whose views are the steps. It exists before the child controls are
+        /// created, so steps can be added while the markup is parsed.
+        /// </summary>
+        [Browsable(false)]
+        public MultiView MultiView
+        {
+            get
+            {
+                if (this.multiView == null)
+                {
+                    this.multiView = new MultiView();
+                    this.multiView.ID = "Steps";
+                }
+                return this.multiView;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the index of the step that is shown. It is kept across postbacks in the
+        /// multi view's control state. -1 while the wizard has no step.
+        /// </summary>
+        [Category("Behavior")]
+        [DefaultValue(0)]
+        public int ActiveStepIndex
+        {
+            get
+            {
+                return this.MultiView.ActiveViewIndex;
+            }
+            set
+            {
+                this.MultiView.ActiveViewIndex = value;
+            }
+        }
+
+        /// <summary>
+        /// Occurs when the Previous, Next or Finish button has moved the wizard to another step.
+        /// </summary>
+        [Category("Action")]
+        public event EventHandler ActiveStepChanged
+        {
+            add
+            {
+                this.Events.AddHandler(CmsWizard.ActiveStepChangedKey, value);
+            }
+            remove
+            {
+                this.Events.RemoveHandler(CmsWizard.ActiveStepChangedKey, value);
+            }
+        }
+
+        /// <summary>
+        /// Occurs when the Finish button is clicked. Setting Cancel keeps the wizard on the finish
+        /// step; otherwise it moves on to the following step, if there is one.
+        /// </summary>
+        [Category("Action")]
+        public event WizardNavigationEventHandler FinishButtonClick
+        {
+            add
+            {
+                this.Events.AddHandler(CmsWizard.FinishButtonClickKey, value);
+            }
+            remove
+            {
+                this.Events.RemoveHandler(CmsWizard.FinishButtonClickKey, value);
+            }
+        }
+
+        /// <summary>
+        /// Renders the wizard as a div.
+        /// </summary>
+        protected override HtmlTextWriterTag TagKey
+        {
+            get
+            {
+                return HtmlTextWriterTag.Div;
+            }
+        }
+
+        /// <summary>
+        /// Called by the step collection after every change: a wizard that gets its first step
+        /// shows it, and an index past the last step moves back to the last one.
+        /// </summary>
+        internal void OnWizardStepsChanged()
+        {
+            int count = this.WizardSteps.Count;
+            if (this.ActiveStepIndex >= count)
+            {
+                this.ActiveStepIndex = count - 1;
+            }
+            if (this.ActiveStepIndex == -1 && count > 0)
+            {
+                this.ActiveStepIndex = 0;
+            }
+        }
+
+        /// <summary>
+        /// Creates the child controls during Init, so the multi view registers its control state
+        /// at the same point of every request.
+        /// </summary>
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            this.EnsureChildControls();
+        }
+
+        /// <summary>
+        /// Adds the multi view of the steps and the three navigation buttons.
+        /// </summary>
+        protected override void CreateChildControls()
+        {
+            this.Controls.Clear();
+            this.Controls.Add(this.MultiView);
+
+            this.previousButton = this.CreateButton("PreviousButton", Resources.Messages.WizardPrevious, new EventHandler(this.PreviousButton_Click));
+            // Going back needs no valid input on the step that is left.
+            this.previousButton.CausesValidation = false;
+            this.nextButton = this.CreateButton("NextButton", Resources.Messages.WizardNext, new EventHandler(this.NextButton_Click));
+            this.finishButton = this.CreateButton("FinishButton", Resources.Messages.WizardFinish, new EventHandler(this.FinishButton_Click));
+        }
+
+        /// <summary>
+        /// Shows the buttons that the active step allows, after the postback events have moved it.
+        /// </summary>
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            this.EnsureChildControls();
+
+            WizardStepType stepType = this.GetStepType(this.ActiveStepIndex);
+            this.previousButton.Visible = this.CanReturn();
+            this.nextButton.Visible = stepType == WizardStepType.Start || stepType == WizardStepType.Step;
+            this.finishButton.Visible = stepType == WizardStepType.Finish;
+        }
+
+        /// <summary>
+        /// Raises the <see cref="ActiveStepChanged"/> event.
+        /// </summary>
+        protected virtual void OnActiveStepChanged(EventArgs e)
+        {
+            EventHandler handler = (EventHandler)this.Events[CmsWizard.ActiveStepChangedKey];
+            if (handler != null)
+            {
+                handler(this, e);
+            }
+        }
+
+        /// <summary>
+        /// Raises the <see cref="FinishButtonClick"/> event.
+        /// </summary>
+        protected virtual void OnFinishButtonClick(WizardNavigationEventArgs e)
+        {
+            WizardNavigationEventHandler handler = (WizardNavigationEventHandler)this.Events[CmsWizard.FinishButtonClickKey];
+            if (handler != null)
+            {
+                handler(this, e);
+            }
+        }
+
+        /// <summary>
+        /// Gets the type of the step at the index. An Auto step is a Start step when it comes
+        /// first, a Finish step when it comes last (or is the only one) and a Step otherwise.
+        /// </summary>
+        private WizardStepType GetStepType(int index)
+        {
+            int count = this.WizardSteps.Count;
+            if (index < 0 || index >= count)
+            {
+                return WizardStepType.Complete;
+            }
+            WizardStepType stepType = this.WizardSteps[index].StepType;
+            if (stepType != WizardStepType.Auto)
+            {
+                return stepType;
+            }
+            if (index == count - 1)
+            {
+                return WizardStepType.Finish;
+            }
+            if (index == 0)
+            {
+                return WizardStepType.Start;
+            }
+            return WizardStepType.Step;
+        }
+
+        /// <summary>
+        /// Gets whether the active step offers Previous: it must be a Step or Finish step, and the
+        /// step before it must allow return.
+        /// </summary>
+        private bool CanReturn()
+        {
+            int index = this.ActiveStepIndex;
+            WizardStepType stepType = this.GetStepType(index);
+            return (stepType == WizardStepType.Step || stepType == WizardStepType.Finish)
+                && index > 0
+                && this.WizardSteps[index - 1].AllowReturn;
+        }
+
+        private Button CreateButton(string id, string text, EventHandler click)
+        {
+            Button button = new Button();
+            button.ID = id;
+            button.Text = text;
+            button.Click += click;
+            this.Controls.Add(button);
+            return button;
+        }
+
+        private void MoveTo(int index)
+        {
+            this.ActiveStepIndex = index;
+            this.OnActiveStepChanged(EventArgs.Empty);
+        }
+
+        private void PreviousButton_Click(object sender, EventArgs e)
+        {
+            if (this.CanReturn())
+            {
+                this.MoveTo(this.ActiveStepIndex - 1);
+            }
+        }
+
+        private void NextButton_Click(object sender, EventArgs e)
+        {
+            if (this.ActiveStepIndex < this.WizardSteps.Count - 1)
+            {
+                this.MoveTo(this.ActiveStepIndex + 1);
+            }
+        }
+
+        private void FinishButton_Click(object sender, EventArgs e)
+        {
+            int index = this.ActiveStepIndex;
+            WizardNavigationEventArgs args = new WizardNavigationEventArgs(index, index + 1);
+            this.OnFinishButtonClick(args);
+            // The step after the finish step, usually a Complete step, is shown once the finish
+            // is accepted.
+            if (!args.Cancel && index < this.WizardSteps.Count - 1)
+            {
+                this.MoveTo(index + 1);
+            }
+        }
+    }
 }

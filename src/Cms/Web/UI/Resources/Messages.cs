@@ -150,5 +150,38 @@ namespace Telerik.Cms.Web.UI.Resources
                 return Messages.ResourceManager.GetString("Select", Messages.Culture);
             }
         }
+
+        /// <summary>
+        /// Gets the localized text of the wizard's Previous button.
+        /// </summary>
+        public static string WizardPrevious
+        {
+            get
+            {
+                return Messages.ResourceManager.GetString("WizardPrevious", Messages.Culture);
+            }
+        }
+
+        /// <summary>
+        /// Gets the localized text of the wizard's Next button.
+        /// </summary>
+        public static string WizardNext
+        {
+            get
+            {
+                return Messages.ResourceManager.GetString("WizardNext", Messages.Culture);
+            }
+        }
+
+        /// <summary>
+        /// Gets the localized text of the wizard's Finish button.
+        /// </summary>
+        public static string WizardFinish
+        {
+            get
+            {
+                return Messages.ResourceManager.GetString("WizardFinish", Messages.Culture);
+            }
+        }
     }
 }
