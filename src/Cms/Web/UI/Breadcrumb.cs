@@ -185,6 +185,9 @@ namespace Telerik.Cms.Web.UI
                         // The root is followed by a separator, so that separator is suppressed
                         // too. Otherwise the trail would start with a stray separator.
                         skipNextSeparator = true;
+                        // Mono builds the trail from the current node up, so there the root's
+                        // separator was created just before the root.
+                        if (lastSeparator != null) lastSeparator.Visible = false;
                         return;
                     }
 
@@ -200,6 +203,9 @@ namespace Telerik.Cms.Web.UI
 
                 // append current node
                 case SiteMapNodeItemType.Current:
+                    // The current node starts (Mono) or ends the build, so no state leaks into the next one.
+                    lastSeparator = null;
+                    skipNextSeparator = false;
                     itemTemplate = (CurrentNodeTemplate != null ? CurrentNodeTemplate : NodeTemplate);
                     itemStyle = CurrentNodeStyle;
                     break;
@@ -214,6 +220,7 @@ namespace Telerik.Cms.Web.UI
                         return;
                     }
 
+                    lastSeparator = item;
                     itemTemplate = PathSeparatorTemplate;
                     itemStyle = PathSeparatorStyle;
                     break;
@@ -277,5 +284,6 @@ namespace Telerik.Cms.Web.UI
         #endregion
 
         private bool skipNextSeparator;
+        private SiteMapNodeItem lastSeparator;
     }
 }

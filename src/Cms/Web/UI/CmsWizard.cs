@@ -696,16 +696,3 @@ namespace Telerik.Cms.Web.UI
         }
     }
 }
-// PLACEHOLDER
-namespace Telerik.Cms.Web.UI
-{
-    using System;
-    using System.Web.UI.WebControls;
-
-    public class CmsWizard : CompositeControl
-    {
-        public CmsWizardStepCollection WizardSteps { get { throw new NotImplementedException(); } }
-        public MultiView MultiView { get { throw new NotImplementedException(); } }
-        internal void OnWizardStepsChanged() { throw new NotImplementedException(); }
-    }
-}
