@@ -20,20 +20,19 @@ public partial class NavigationPage : Page
     };
 
     /// <summary>
-    /// Sets the letters before the selector builds its buttons.
+    /// The item parameter each view's link carries.
+    /// </summary>
+    private static readonly string[] Parameters = new string[] { null, "images", "photo1" };
+
+    /// <summary>
+    /// Sets the letters and the backend trail before the controls build their children: on a postback
+    /// loading their view state builds them.
     /// </summary>
     protected void Page_Init(object sender, EventArgs e)
     {
         this.letters.Letters = "A B C D E F G H I J K L M N O P Q R S T U V W X Y Z".Split(' ');
         this.letters.OnLetterClick += this.Letters_LetterClick;
-    }
 
-    /// <summary>
-    /// Adds the backend trail up to the current route and switches the pager to URL mode when the
-    /// request names a page.
-    /// </summary>
-    protected void Page_Load(object sender, EventArgs e)
-    {
         // The trail ends at the last view of the current route (the whole trail without a route).
         int depth = ControlUtils.ParseRoute(ControlUtils.GetCurrentRoute()).Count;
         if (depth == 0 || depth > Views.Length)
@@ -42,9 +41,15 @@ public partial class NavigationPage : Page
         }
         for (int i = 0; i < depth; i++)
         {
-            this.backendBreadcrumb.AddBreadcrumbNode(Views[i], true, i == 1 ? "images" : (i == 2 ? "photo1" : null), null);
+            this.backendBreadcrumb.AddBreadcrumbNode(Views[i], true, Parameters[i], null);
         }
+    }
 
+    /// <summary>
+    /// Switches the pager to URL mode when the request names a page.
+    /// </summary>
+    protected void Page_Load(object sender, EventArgs e)
+    {
         string page = this.Request.QueryString[Telerik.Cms.Web.UI.Pager.PageUrlKey];
         if (!this.IsPostBack && page != null)
         {

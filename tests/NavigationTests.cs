@@ -106,14 +106,11 @@ namespace Cms.Web.UI.Tests
                 {
                     BackendBreadcrumb crumbs = new BackendBreadcrumb { ID = "crumbs", CurrentItemCssClass = "current" };
                     p.Form.Controls.Add(crumbs);
-                    p.Loaded += (s, e) =>
-                    {
-                        crumbs.AddBreadcrumbNode(new TestView("Modules", "Modules", null, "Modules"), true);
-                        crumbs.AddBreadcrumbNode(new TestView("List", "List", "id", "Modules", "List", "Edit"), true, "5", "3");
-                        crumbs.AddBreadcrumbNode(new TestView("Modules", "Again", null, "Modules"), true);
-                        crumbs.AddBreadcrumbNode(new TestView("Untitled", string.Empty, null, "Modules", "Untitled"), true);
-                        crumbs.AddBreadcrumbNode(new TestView("Edit", "Edit", "id", "Modules", "List", "Edit"), true, "9", null);
-                    };
+                    crumbs.AddBreadcrumbNode(new TestView("Modules", "Modules", null, "Modules"), true);
+                    crumbs.AddBreadcrumbNode(new TestView("List", "List", "id", "Modules", "List", "Edit"), true, "5", "3");
+                    crumbs.AddBreadcrumbNode(new TestView("Modules", "Again", null, "Modules"), true);
+                    crumbs.AddBreadcrumbNode(new TestView("Untitled", string.Empty, null, "Modules", "Untitled"), true);
+                    crumbs.AddBreadcrumbNode(new TestView("Edit", "Edit", "id", "Modules", "List", "Edit"), true, "9", null);
                 }), "/Admin.aspx?x=1");
 
                 string[] links = Regex.Matches(response.Html, "<a[^>]*>[^<]*</a>").Cast<Match>().Select(m => m.Value).ToArray();
