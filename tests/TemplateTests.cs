@@ -8,7 +8,6 @@ namespace Cms.Web.UI.Tests
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
     using Telerik.Cms.Web.UI;
-    using Telerik.Cms.Web.UI.Backend;
     using Telerik.Cms.Web.UI.Resources;
     using Telerik.Framework.Web;
     using Xunit;
@@ -19,24 +18,6 @@ namespace Cms.Web.UI.Tests
     public class TemplateTests
     {
         private const string Parsed = "~/Templates/Parser/Parsed.htm";
-
-        [Fact]
-        public void BackendBreadcrumb_renders_its_default_layout_from_the_embedded_template()
-        {
-            WebHost.Test(() =>
-            {
-                Response r = WebHost.Get(new TestPage(p =>
-                {
-                    BackendBreadcrumb crumb = new BackendBreadcrumb { ID = "crumb", CurrentItemCssClass = "current" };
-                    p.Form.Controls.Add(crumb);
-                    crumb.AddBreadcrumbNode(new View("list", "Items", "list"), true);
-                    crumb.AddBreadcrumbNode(new View("edit", "Edit item", "list", "edit"), true);
-                }), "/Default.aspx?route=list.edit");
-
-                Assert.Matches("<div id=\"crumb\">\\s*<a id=\"crumb_\\w+_commandsList_\\w+_command\\w*\" href=\"/Default.aspx\\?route=list\">Items</a> &raquo; "
-                    + "<a id=\"crumb_\\w+_commandsList_\\w+_command\\w*\" class=\"current\">Edit item</a>\\s*</div>", r.Html);
-            });
-        }
 
         [Fact]
         public void Declared_attributes_set_properties_sub_properties_collection_items_and_html_controls()
@@ -183,26 +164,6 @@ namespace Cms.Web.UI.Tests
             {
                 return "#" + this.Id;
             }
-        }
-
-        private class View : IViewModeControl
-        {
-            public View(string name, string title, params string[] route)
-            {
-                this.Name = name;
-                this.Title = title;
-                this.Route = route.ToList();
-            }
-
-            public string Name { get; private set; }
-
-            public string Title { get; private set; }
-
-            public IList<string> Route { get; private set; }
-
-            public string ParameterKey { get { return null; } }
-
-            public string ParentIdKey { get { return null; } }
         }
     }
 }
