@@ -8,6 +8,7 @@ namespace Cms.Web.UI.Tests
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
     using Telerik.Cms.Web.UI;
+    using Telerik.Cms.Web.UI.Backend;
     using Telerik.Cms.Web.UI.Resources;
     using Telerik.Framework.Web;
     using Xunit;
