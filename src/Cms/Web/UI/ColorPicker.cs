@@ -58,7 +58,7 @@ namespace Telerik.Cms.Web.UI
         /// </summary>
         protected override void RenderContents(HtmlTextWriter writer)
         {
-            foreach (Color color in Swatches)
+            foreach (Color color in ColorPicker.Swatches)
             {
                 string value = string.Format("#{0:X2}{1:X2}{2:X2}", color.R, color.G, color.B);
 

@@ -42,14 +42,6 @@ namespace Telerik.Cms.Web.UI.Templates
         }
 
         /// <summary>
-        /// Gets the type this builder creates; null for content without a tag.
-        /// </summary>
-        internal Type ControlType
-        {
-            get { return this.controlType; }
-        }
-
-        /// <summary>
         /// Creates the control declared by this builder, with its properties and children.
         /// </summary>
         /// <param name="bindingContainer">The binding container the template is instantiated for.</param>

@@ -32,14 +32,6 @@ namespace Telerik.Cms.Web.UI.Templates
         }
 
         /// <summary>
-        /// Gets the builder of the enclosing tag.
-        /// </summary>
-        internal ObjectBuilder Parent
-        {
-            get { return this.parent; }
-        }
-
-        /// <summary>
         /// Gets the root builder, which holds the tag prefixes and the resource manager.
         /// </summary>
         internal virtual RootBuilder Root
@@ -53,14 +45,6 @@ namespace Telerik.Cms.Web.UI.Templates
         internal List<ControlBuilder> ChildBuilders
         {
             get { return this.childBuilders; }
-        }
-
-        /// <summary>
-        /// Gets the builders of the inner property tags.
-        /// </summary>
-        internal List<PropertyBuilder> PropertyBuilders
-        {
-            get { return this.propertyBuilders; }
         }
 
         /// <summary>

@@ -62,14 +62,6 @@ namespace Telerik.Cms.Web.UI.Templates
         }
 
         /// <summary>
-        /// Gets the property this builder sets.
-        /// </summary>
-        internal PropertyDescriptor Property
-        {
-            get { return this.property; }
-        }
-
-        /// <summary>
         /// Sets the property on a new instance of the object that has it.
         /// </summary>
         /// <param name="target">The object that has the property.</param>
