@@ -139,27 +139,11 @@ namespace Cms.Web.UI.Tests
             });
         }
 
-        /// <summary>
-        /// Serves a GET, or with a previous response a postback of its hidden fields and the given fields, through
-        /// the application's pipeline.
-        /// </summary>
         private static Response Serve(string path, Response previous = null, string fields = null)
         {
-            byte[] body = null;
-            if (previous != null)
-            {
-                NameValueCollection form = HttpUtility.ParseQueryString(fields ?? string.Empty);
-                foreach (Match input in Regex.Matches(previous.Html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                {
-                    form[input.Groups[1].Value] = form[input.Groups[1].Value] ?? HttpUtility.HtmlDecode(input.Groups[2].Value);
-                }
-                body = Encoding.UTF8.GetBytes(form.ToString());
-            }
-            TestWorkerRequest request = new TestWorkerRequest(body == null ? "GET" : "POST", path, body, body == null ? null : "application/x-www-form-urlencoded");
-            HttpRuntime.ProcessRequest(request);
-            Assert.True(request.Ended.WaitOne(TimeSpan.FromSeconds(30)));
-            Assert.True(request.Response.StatusCode == 200, request.Response.Html);
-            return request.Response;
+            Response response = WebHost.Serve(path, previous, fields == null ? null : HttpUtility.ParseQueryString(fields));
+            Assert.True(response.StatusCode == 200, response.Html);
+            return response;
         }
 
         private static string Field(Response response, string id)

@@ -91,7 +91,7 @@ namespace Cms.Web.UI.Tests
 
                 Assert.DoesNotContain(">Home<", response.Html);
                 Assert.Contains(">Controls</a>", response.Html);
-                Assert.Contains("Navigation", response.Html);
+                Assert.Matches(">Navigation</span>", response.Html);
                 // The separator comes from the user control named by PathSeparatorTemplateUrl.
                 Assert.Single(Regex.Matches(response.Html, "class=\"separator\"").Cast<Match>());
             });

@@ -151,7 +151,6 @@ namespace Cms.Web.UI.Tests
             {
                 Response r = WebHost.Get(new TestPage(p =>
                 {
-                    p.AppRelativeVirtualPath = "~/Default.aspx";
                     p.Form.Controls.Add(new CssFileLink { ID = "css", FileName = "~/Scripts.css", Media = "print" });
                     p.Form.Controls.Add(new JsFileLink { ID = "jq", ScriptType = JsFileLink.JavaScriptType.jQuery });
                     p.Form.Controls.Add(new JsFileLink { ID = "own", EmbeddedFileName = "Telerik.Cms.Web.UI.Resources.common.js" });

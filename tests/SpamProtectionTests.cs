@@ -57,17 +57,6 @@ namespace Cms.Web.UI.Tests
             return match.Groups[1].Value;
         }
 
-        /// <summary>
-        /// Serves a GET through the application's own pipeline, so web.config maps the handler.
-        /// </summary>
-        private static Response Serve(string pathAndQuery)
-        {
-            TestWorkerRequest request = new TestWorkerRequest("GET", pathAndQuery, null, null);
-            HttpRuntime.ProcessRequest(request);
-            Assert.True(request.Ended.WaitOne(TimeSpan.FromSeconds(30)));
-            return request.Response;
-        }
-
         private static void Captcha(SpamProtector sp)
         {
             sp.EnableCaptcha = true;
@@ -161,7 +150,7 @@ namespace Cms.Web.UI.Tests
                     sp.CaptchaImageWidth = 120;
                     sp.CaptchaImageHeight = 40;
                 }));
-                Response jpeg = Serve("/CaptchaImage.axd?guid=" + ImageGuid(page));
+                Response jpeg = WebHost.Serve("/CaptchaImage.axd?guid=" + ImageGuid(page));
                 Assert.StartsWith("image/jpeg", jpeg.ContentType);
                 using (Bitmap bitmap = new Bitmap(new MemoryStream(jpeg.Body)))
                 {
@@ -169,12 +158,12 @@ namespace Cms.Web.UI.Tests
                 }
 
                 string unknown = Guid.NewGuid().ToString();
-                Response gif = Serve("/CaptchaImage.axd?guid=" + unknown);
+                Response gif = WebHost.Serve("/CaptchaImage.axd?guid=" + unknown);
                 Assert.StartsWith("image/gif", gif.ContentType);
                 Assert.Equal("GIF8", Encoding.ASCII.GetString(gif.Body, 0, 4));
 
-                Serve("/BotTrap.axd?guid=" + unknown);
-                Assert.Equal(404, Serve("/CaptchaImage.axd?guid=" + unknown).StatusCode);
+                WebHost.Serve("/BotTrap.axd?guid=" + unknown);
+                Assert.Equal(404, WebHost.Serve("/CaptchaImage.axd?guid=" + unknown).StatusCode);
             });
         }
     }

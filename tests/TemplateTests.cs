@@ -40,7 +40,7 @@ namespace Cms.Web.UI.Tests
 
                 Assert.Equal("Home", c.GetControl<HtmlAnchor>("home", true).Title);
                 Assert.Equal("h2", c.GetControl<HtmlGenericControl>("title", true).TagName);
-                Assert.NotNull(c.GetControl<HtmlInputCheckBox>("agree", true));
+                Assert.IsType<HtmlInputCheckBox>(c.GetControl<Control>("agree", true));
 
                 Assert.Contains("<a id=\"t_home\" href=\"Default.aspx\" title=\"Home\" class=\"nav\">Home</a>", r.Html);
                 Assert.Contains("<input name=\"t$agree\" id=\"t_agree\" type=\"checkbox\" />", r.Html);

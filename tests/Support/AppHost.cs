@@ -16,9 +16,7 @@ namespace Cms.Web.UI.Tests
         /// </summary>
         public void Start()
         {
-            TestWorkerRequest request = new TestWorkerRequest("GET", "/Default.aspx", null, null);
-            HttpRuntime.ProcessRequest(request);
-            request.Ended.WaitOne(TimeSpan.FromMinutes(2));
+            WebHost.Serve("/Default.aspx");
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ namespace Cms.Web.UI.Tests
     using System.Collections.Generic;
     using System.IO;
     using System.Text;
+    using System.Threading;
     using System.Web;
 
     /// <summary>
@@ -33,33 +34,117 @@ namespace Cms.Web.UI.Tests
                 this.requestHeaders["Content-Length"] = this.body.Length.ToString();
             }
             this.Response = new Response();
+            this.Ended = new ManualResetEvent(false);
         }
 
         internal Response Response { get; private set; }
 
-        internal System.Threading.ManualResetEvent Ended { get; } = new System.Threading.ManualResetEvent(false);
+        internal ManualResetEvent Ended { get; private set; }
 
-        public override string GetUriPath() { return this.path; }
-        public override string GetQueryString() { return this.query; }
-        public override string GetRawUrl() { return this.query.Length == 0 ? this.path : this.path + "?" + this.query; }
-        public override string GetHttpVerbName() { return this.method; }
-        public override string GetHttpVersion() { return "HTTP/1.0"; }
-        public override string GetRemoteAddress() { return "127.0.0.1"; }
-        public override int GetRemotePort() { return 50000; }
-        public override string GetLocalAddress() { return "127.0.0.1"; }
-        public override int GetLocalPort() { return 80; }
-        public override string GetServerName() { return "localhost"; }
-        public override string GetFilePath() { return this.path; }
-        public override string GetFilePathTranslated() { return this.MapPath(this.path); }
-        public override string GetPathInfo() { return string.Empty; }
-        public override string GetAppPath() { return "/"; }
-        public override string GetAppPathTranslated() { return WebHost.AppRoot; }
-        public override string MapPath(string virtualPath) { return Path.Combine(WebHost.AppRoot, virtualPath.TrimStart('~', '/')); }
-        public override byte[] GetPreloadedEntityBody() { return this.body; }
-        public override int GetPreloadedEntityBodyLength() { return this.body.Length; }
-        public override int GetTotalEntityBodyLength() { return this.body.Length; }
-        public override bool IsEntireEntityBodyIsPreloaded() { return true; }
-        public override int ReadEntityBody(byte[] buffer, int size) { return 0; }
+        public override string GetUriPath()
+        {
+            return this.path;
+        }
+
+        public override string GetQueryString()
+        {
+            return this.query;
+        }
+
+        public override string GetRawUrl()
+        {
+            return this.query.Length == 0 ? this.path : this.path + "?" + this.query;
+        }
+
+        public override string GetHttpVerbName()
+        {
+            return this.method;
+        }
+
+        public override string GetHttpVersion()
+        {
+            return "HTTP/1.0";
+        }
+
+        public override string GetRemoteAddress()
+        {
+            return "127.0.0.1";
+        }
+
+        public override int GetRemotePort()
+        {
+            return 50000;
+        }
+
+        public override string GetLocalAddress()
+        {
+            return "127.0.0.1";
+        }
+
+        public override int GetLocalPort()
+        {
+            return 80;
+        }
+
+        public override string GetServerName()
+        {
+            return "localhost";
+        }
+
+        public override string GetFilePath()
+        {
+            return this.path;
+        }
+
+        public override string GetFilePathTranslated()
+        {
+            return this.MapPath(this.path);
+        }
+
+        public override string GetPathInfo()
+        {
+            return string.Empty;
+        }
+
+        public override string GetAppPath()
+        {
+            return "/";
+        }
+
+        public override string GetAppPathTranslated()
+        {
+            return WebHost.AppRoot;
+        }
+
+        public override string MapPath(string virtualPath)
+        {
+            return Path.Combine(WebHost.AppRoot, virtualPath.TrimStart('~', '/'));
+        }
+
+        public override byte[] GetPreloadedEntityBody()
+        {
+            return this.body;
+        }
+
+        public override int GetPreloadedEntityBodyLength()
+        {
+            return this.body.Length;
+        }
+
+        public override int GetTotalEntityBodyLength()
+        {
+            return this.body.Length;
+        }
+
+        public override bool IsEntireEntityBodyIsPreloaded()
+        {
+            return true;
+        }
+
+        public override int ReadEntityBody(byte[] buffer, int size)
+        {
+            return 0;
+        }
 
         public override string GetKnownRequestHeader(int index)
         {
@@ -73,15 +158,25 @@ namespace Cms.Web.UI.Tests
             return this.requestHeaders.TryGetValue(name, out value) ? value : null;
         }
 
-        public override void SendStatus(int statusCode, string statusDescription) { this.Response.StatusCode = statusCode; }
+        public override void SendStatus(int statusCode, string statusDescription)
+        {
+            this.Response.StatusCode = statusCode;
+        }
 
         public override void SendKnownResponseHeader(int index, string value)
         {
             this.SendUnknownResponseHeader(HttpWorkerRequest.GetKnownResponseHeaderName(index), value);
         }
 
-        public override void SendUnknownResponseHeader(string name, string value) { this.Response.Headers[name] = value; }
-        public override void SendResponseFromMemory(byte[] data, int length) { this.output.Write(data, 0, length); }
+        public override void SendUnknownResponseHeader(string name, string value)
+        {
+            this.Response.Headers[name] = value;
+        }
+
+        public override void SendResponseFromMemory(byte[] data, int length)
+        {
+            this.output.Write(data, 0, length);
+        }
 
         public override void SendResponseFromFile(string filename, long offset, long length)
         {
@@ -94,8 +189,14 @@ namespace Cms.Web.UI.Tests
             }
         }
 
-        public override void SendResponseFromFile(IntPtr handle, long offset, long length) { throw new NotSupportedException(); }
-        public override void FlushResponse(bool finalFlush) { }
+        public override void SendResponseFromFile(IntPtr handle, long offset, long length)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void FlushResponse(bool finalFlush)
+        {
+        }
 
         public override void EndOfRequest()
         {

@@ -41,7 +41,9 @@ namespace Cms.Web.UI.Tests
                 body();
                 return;
             }
-            if (body.Target != null && body.Target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false) && body.Target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
+            Type closure = body.Target == null ? null : body.Target.GetType();
+            if (closure != null && closure.IsDefined(typeof(CompilerGeneratedAttribute), false)
+                && closure.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
             {
                 throw new ArgumentException("A test body must not capture locals.");
             }
@@ -82,8 +84,53 @@ namespace Cms.Web.UI.Tests
         /// <summary>
         /// Serves a postback: every hidden input of the previous response is posted with the given fields.
         /// </summary>
-        public static Response Post(IHttpHandler handler, Response previous, NameValueCollection fields, string pathAndQuery = null)
+        public static Response Post(IHttpHandler handler, Response previous, NameValueCollection fields)
         {
+            return Execute(handler, WebHost.CreateRequest(previous.Path, previous, fields));
+        }
+
+        /// <summary>
+        /// Serves a GET, or with a previous response a postback of its hidden inputs and the given fields, through
+        /// the application's own pipeline (web.config handlers, output cache, App_Browsers, the site's pages).
+        /// </summary>
+        public static Response Serve(string pathAndQuery, Response previous = null, NameValueCollection fields = null)
+        {
+            TestWorkerRequest request = WebHost.CreateRequest(pathAndQuery, previous, fields);
+            HttpRuntime.ProcessRequest(request);
+            if (!request.Ended.WaitOne(TimeSpan.FromMinutes(2)))
+            {
+                throw new TimeoutException("The request to " + pathAndQuery + " did not end.");
+            }
+            request.Response.Path = pathAndQuery;
+            return request.Response;
+        }
+
+        /// <summary>
+        /// Runs code with HttpContext.Current set to a GET request of the path.
+        /// </summary>
+        public static void Run(string pathAndQuery, Action<HttpContext> action)
+        {
+            lock (Sync)
+            {
+                HttpContext context = new HttpContext(new TestWorkerRequest("GET", pathAndQuery, null, null));
+                HttpContext.Current = context;
+                try
+                {
+                    action(context);
+                }
+                finally
+                {
+                    HttpContext.Current = null;
+                }
+            }
+        }
+
+        private static TestWorkerRequest CreateRequest(string pathAndQuery, Response previous, NameValueCollection fields)
+        {
+            if (previous == null)
+            {
+                return new TestWorkerRequest("GET", pathAndQuery, null, null);
+            }
             NameValueCollection form = new NameValueCollection();
             foreach (Match input in Regex.Matches(previous.Html, "<input[^>]*type=\"hidden\"[^>]*>"))
             {
@@ -106,27 +153,7 @@ namespace Cms.Web.UI.Tests
             {
                 body.Append(body.Length == 0 ? string.Empty : "&").Append(HttpUtility.UrlEncode(key)).Append('=').Append(HttpUtility.UrlEncode(form[key]));
             }
-            return Execute(handler, new TestWorkerRequest("POST", pathAndQuery ?? previous.Path, Encoding.UTF8.GetBytes(body.ToString()), "application/x-www-form-urlencoded"));
-        }
-
-        /// <summary>
-        /// Runs code with HttpContext.Current set to a GET request of the path.
-        /// </summary>
-        public static void Run(string pathAndQuery, Action<HttpContext> action)
-        {
-            lock (Sync)
-            {
-                HttpContext context = new HttpContext(new TestWorkerRequest("GET", pathAndQuery, null, null));
-                HttpContext.Current = context;
-                try
-                {
-                    action(context);
-                }
-                finally
-                {
-                    HttpContext.Current = null;
-                }
-            }
+            return new TestWorkerRequest("POST", pathAndQuery, Encoding.UTF8.GetBytes(body.ToString()), "application/x-www-form-urlencoded");
         }
 
         private static Response Execute(IHttpHandler handler, TestWorkerRequest request)

@@ -14,12 +14,6 @@ DialogWindow.prototype.GetElement = function ()
     return document.getElementById(this.id);
 };
 
-// True when the dialog is shown.
-DialogWindow.prototype.IsOpen = function ()
-{
-    return isElementShown(this.GetElement());
-};
-
 // Shows the dialog.
 DialogWindow.prototype.Show = function ()
 {

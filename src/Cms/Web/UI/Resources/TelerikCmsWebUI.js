@@ -1,6 +1,6 @@
 // Client behaviour of ValueSelector.cs (ASP.NET AJAX). The server sets the properties below
 // through a ScriptBehaviorDescriptor. 'All items' hides the item list and empties the
-// selection; 'specific items' loads the items through serviceProxy, loadCount at a time,
+// hidden field (the checked values come back when 'specific items' is chosen again); 'specific items' loads the items through serviceProxy, loadCount at a time,
 // lists them as check boxes (radio buttons without allowMultipleChoice) and keeps the JSON
 // array of the checked ItemValues in the hidden field selectedValuesId, which the server
 // reads back on postback.

@@ -1,9 +1,10 @@
 // Watches the page's form fields for unsaved changes. MonitorChanges.cs registers this file
-// together with an onbeforeunload handler that calls checkValues() and
-// confirmCloseChangesLocked(), an onsubmit statement that clears needToConfirm (and
+// together with an onbeforeunload handler that calls confirmCloseChangesLocked() (and, for a
+// page that is not locked, checkValues()), an onsubmit statement that clears needToConfirm (and
 // callAjaxFunc), and "needToConfirm = false;" on the buttons given to BypassButtons.
 
-// Cleared by a submit or a bypass button: leaving the page then asks nothing.
+// Cleared by a submit, a bypass button or a click in a help box: leaving the page then asks
+// nothing.
 var needToConfirm = true;
 
 // Cleared by the onsubmit statement when MonitorChanges is told that a posting control calls
