@@ -27,6 +27,11 @@ namespace Cms.Web.UI.Tests
                 Assert.NotEqual(Field(first, "compositeTime"), Field(second, "compositeTime"));
                 Assert.NotEqual(Field(first, "userControlTime"), Field(second, "userControlTime"));
                 Assert.NotEqual(Captcha(first), Captcha(second));
+                foreach (Response response in new[] { first, second })
+                {
+                    Assert.Contains("id=\"spamProtector\"", response.Html);
+                    Assert.Contains("name=\"spamProtector$CaptchaTextBox\"", response.Html);
+                }
             });
         }
 

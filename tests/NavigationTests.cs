@@ -31,8 +31,10 @@ namespace Cms.Web.UI.Tests
                 Assert.Contains("PreviousPage", html);
                 Assert.Contains("NextPage", html);
 
-                // Near the end it starts at count - range.
-                Assert.Equal("2 3 4 5 6 7 8 9 10 11", PageNumbers(RenderPager(12, 11, false, "/Default.aspx")));
+                // Near the end it holds the last range pages, and on the last page that page is marked.
+                html = RenderPager(12, 12, false, "/Default.aspx");
+                Assert.Equal("3 4 5 6 7 8 9 10 11 12", PageNumbers(html));
+                Assert.Matches("class=\"sf_PagerSelItem\"[^>]*>12</a>", html);
 
                 // With fewer pages than the range the window is moved right and stops at the last page.
                 html = RenderPager(6, 6, false, "/Default.aspx");

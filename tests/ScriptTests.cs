@@ -137,6 +137,7 @@ namespace Cms.Web.UI.Tests
                 Response image = WebHost.Get(new AssemblyResourceLoader(), help.Groups[1].Value);
                 Assert.Equal(Embedded("Images.Help.gif"), image.Body);
                 Assert.Equal("image/gif", image.ContentType);
+                Assert.Contains("<script type=\"text/javascript\" src=\"/RadControls/UtilControls/telerik_help.js\"></script>", html);
 
                 Assert.Contains("<a id=\"tt_helpLink\" href=\"#\" onclick=\"return false;\"", html);
                 Assert.Contains("Tip title", html);

@@ -109,7 +109,7 @@ namespace Telerik.Cms.Web.UI
 
 
                 CacheSubstitutionHelper<T>.NamingContainer prevNamingContainer = null;
-                Control nextNamingContainer = this.substControl.NamingContainer;
+                Control nextNamingContainer = this.substControl.NamingContainer is Page ? null : this.substControl.NamingContainer;
                 while (nextNamingContainer != null)
                 {
                     CacheSubstitutionHelper<T>.NamingContainer currentNamingContainer = new CacheSubstitutionHelper<T>.NamingContainer();

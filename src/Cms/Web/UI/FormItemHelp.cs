@@ -2,6 +2,7 @@ namespace Telerik.Cms.Web.UI
 {
     using System;
     using System.ComponentModel;
+    using System.Web;
     using System.Web.UI;
     using System.Web.UI.WebControls;
 
@@ -109,8 +110,9 @@ namespace Telerik.Cms.Web.UI
             if (!Page.ClientScript.IsStartupScriptRegistered("FormItemHelp_ClientScript"))
             {
                 // With ApplicationPath "/admin" the src is
-                // "/admin/RadControls/UtilControls/telerik_help.js".
-                Page.ClientScript.RegisterStartupScript(this.GetType(), "FormItemHelp_ClientScript", "<script type=\"text/javascript\" src=\"" + this.Context.Request.ApplicationPath + "/RadControls/UtilControls/telerik_help.js\"></script>");
+                // "/admin/RadControls/UtilControls/telerik_help.js", at the site root
+                // "/RadControls/UtilControls/telerik_help.js".
+                Page.ClientScript.RegisterStartupScript(this.GetType(), "FormItemHelp_ClientScript", "<script type=\"text/javascript\" src=\"" + VirtualPathUtility.ToAbsolute("~/RadControls/UtilControls/telerik_help.js") + "\"></script>");
             }
             
         }

@@ -355,10 +355,10 @@ namespace Telerik.Cms.Web.UI
             else if ((selectedPage + (range / 2)) < pageCount)
                 start = selectedPage - ((range / 2) - 1);
             else
-                start = pageCount - range;
+                start = pageCount - range + 1;
 
-            // Near the end, start = count - range. For example, count 12, range 10, selected 11
-            // gives start 2 and shift 12, so pages 2..11 are shown.
+            // Near the end, start = count - range + 1. For example, count 12, range 10, selected 11
+            // gives start 3 and shift 13, so pages 3..12 are shown.
             int shift = 0;
             if (selectedPage < (range / 2))
                 shift = range;
@@ -367,7 +367,7 @@ namespace Telerik.Cms.Web.UI
                 shift = selectedPage + (range / 2 + 1);
 
             else
-                shift = pageCount;
+                shift = pageCount + 1;
 
             // When there are fewer pages than the range, start goes to zero or below. Both ends
             // move right by the same amount so the window width stays the same.
