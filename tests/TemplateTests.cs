@@ -135,6 +135,8 @@ namespace Cms.Web.UI.Tests
                     Assert.Throws<ArgumentException>(() => ControlUtils.GetTemplate("~/Templates/Parser/Empty.htm", null, assembly)).Message);
                 Assert.Equal(string.Format(Messages.InvalidResourceNameOrEmtyTemplate, "No.Such.Template.ascx", assembly.Assembly.FullName),
                     Assert.Throws<ArgumentException>(() => ControlUtils.GetTemplate(null, "No.Such.Template.ascx", assembly)).Message);
+                Assert.Equal(string.Format(Messages.InvalidResourceNameOrEmtyTemplate, "No.Such.Template.ascx", assembly.Assembly.FullName),
+                    Assert.Throws<ArgumentException>(() => ControlUtils.GetTemplate(null, "No.Such.Template.ascx", assembly, null, null, null)).Message);
             }));
         }
 

@@ -102,9 +102,9 @@ namespace Telerik.Framework.Web
             if (string.IsNullOrEmpty(virtualPath))
             {
                 ViewModeControlSettings vm;
-                // Dictionary TryGetValue throws if the key is null, so templateMapType must be
-                // non-null whenever virtualPath is empty.
-                if (config.ViewMap.TryGetValue(templateMapType, out vm))
+                // A null templateMapType skips the config, as Dictionary TryGetValue throws for a
+                // null key.
+                if (templateMapType != null && config.ViewMap.TryGetValue(templateMapType, out vm))
                 {
                     if (!string.IsNullOrEmpty(additionalTemplateKey))
                     {
@@ -145,8 +145,8 @@ namespace Telerik.Framework.Web
                 }
                 else
                 {
-                    // No config entry for the type falls back to the resource-based template path
-                    // below.
+                    // No map type, or no config entry for the type, falls back to the resource-based
+                    // template path below.
                     templatePath = string.Empty;
                 }
             }
@@ -221,9 +221,9 @@ namespace Telerik.Framework.Web
                 if (string.IsNullOrEmpty(tempalteDeclaration))
                 {
                     string filePath = string.IsNullOrEmpty(virtualPath) ? resourceFileName : virtualPath;
-                    // assemblyInfo is dereferenced here even for file templates, so it must be
-                    // non-null to report an empty file.
-                    throw new ArgumentException(string.Format(Resources.Messages.InvalidResourceNameOrEmtyTemplate, filePath, assemblyInfo.Assembly.FullName));
+                    // A file template may come without assemblyInfo; the message then names no
+                    // assembly.
+                    throw new ArgumentException(string.Format(Resources.Messages.InvalidResourceNameOrEmtyTemplate, filePath, assemblyInfo?.Assembly.FullName));
                 }
 
                 if (localizationAssemblyInfo == null)
@@ -337,22 +337,21 @@ namespace Telerik.Framework.Web
             int queryStart = url.IndexOf("?");
             if (queryStart > -1)
             {
-                // The query includes the leading "?". ParseQueryString treats that as part of the
-                // first key name, so the first key is compared with the "?" still attached.
+                // The query includes the leading "?", which ParseQueryString skips.
                 string query = url.Remove(0, queryStart);
                 System.Collections.Specialized.NameValueCollection nv = System.Web.HttpUtility.ParseQueryString(query);
 
                 if (!nv.HasKeys())
                     return url;
 
-                // Values are written back decoded, because ParseQueryString unescapes them and
-                // they are not encoded again.
+                // ParseQueryString unescapes the values, so they are encoded again when written
+                // back.
                 StringBuilder newQuery = new StringBuilder("?", url.Length);
 
                 foreach (string skey in nv.Keys)
                 {
                     if (skey != key)
-                        newQuery.AppendFormat("{0}={1}&", skey, nv[skey]);
+                        newQuery.AppendFormat("{0}={1}&", HttpUtility.UrlEncode(skey), HttpUtility.UrlEncode(nv[skey]));
                 }
                 // This drops the trailing "&". When every key was removed, it drops the "?" itself
                 // and leaves the bare path.
@@ -448,28 +447,25 @@ namespace Telerik.Framework.Web
 
             ResourceManager resourceManager;
 
-            // Double-checked locking: the lookup outside the lock can run while another thread
-            // adds, so Dictionary reads here are not synchronized against writes.
-            if (!resources.TryGetValue(assemblyInfo.Assembly, out resourceManager))
+            // The Dictionary is not safe for a read during a write, so every lookup and add is
+            // made under the lock.
+            lock (syncLock)
             {
-                lock (syncLock)
+                if (!resources.TryGetValue(assemblyInfo.Assembly, out resourceManager))
                 {
-                    if (!resources.TryGetValue(assemblyInfo.Assembly, out resourceManager))
+                    // For example, "MyModule, Version=..., Culture=neutral" gives the base
+                    // name "MyModule.Resources.Messages".
+                    string assemblyName = assemblyInfo.Assembly.FullName;
+                    int firstCommaIndex = assemblyName.IndexOf(',');
+
+                    if (firstCommaIndex != -1)
                     {
-                        // For example, "MyModule, Version=..., Culture=neutral" gives the base
-                        // name "MyModule.Resources.Messages".
-                        string assemblyName = assemblyInfo.Assembly.FullName;
-                        int firstCommaIndex = assemblyName.IndexOf(',');
-
-                        if (firstCommaIndex != -1)
-                        {
-                            assemblyName = assemblyName.Substring(0, firstCommaIndex);
-                        }
-
-                        resourceManager = new ResourceManager(assemblyName + ".Resources.Messages", assemblyInfo.Assembly);
-                        // Managers are cached per assembly for the lifetime of the AppDomain.
-                        resources.Add(assemblyInfo.Assembly, resourceManager);
+                        assemblyName = assemblyName.Substring(0, firstCommaIndex);
                     }
+
+                    resourceManager = new ResourceManager(assemblyName + ".Resources.Messages", assemblyInfo.Assembly);
+                    // Managers are cached per assembly for the lifetime of the AppDomain.
+                    resources.Add(assemblyInfo.Assembly, resourceManager);
                 }
             }
 
