@@ -33,7 +33,7 @@ function confirmC()
             // Start
             "{",
             // Message alert
-            changesMessage,
+            System.Web.HttpUtility.JavaScriptStringEncode(changesMessage),
             // Locked message
             "",
             // End
@@ -68,9 +68,9 @@ function confirmC()
                 // Start
                 "{",
                 // Message alert
-                changesMsg,
+                System.Web.HttpUtility.JavaScriptStringEncode(changesMsg),
                 // Locked message
-                lockedMsg,
+                System.Web.HttpUtility.JavaScriptStringEncode(lockedMsg),
                 // End
                 "}"
             );
@@ -91,7 +91,7 @@ function confirmC()
     {
         // declare page variable
         if (unsavedChanges)
-            page.ClientScript.RegisterClientScriptBlock(typeof(Page), "registerFlag", "var unsavedChanges = false;", true);
+            page.ClientScript.RegisterClientScriptBlock(typeof(Page), "registerFlag", "var unsavedChanges = true;", true);
         else if (!page.ClientScript.IsClientScriptBlockRegistered("registerFlag"))
         {
             if (!page.IsPostBack)

@@ -99,6 +99,33 @@ namespace Cms.Web.UI.Tests
         }
 
         [Fact]
+        public void PropertyView_keeps_the_saved_values_of_a_control_taken_from_a_page_across_a_postback()
+        {
+            WebHost.Test(() =>
+            {
+                PropertyView view = null;
+                Action<TestPage> build = p =>
+                {
+                    view = new PropertyView { ID = "view" };
+                    if (!p.IsPostBack)
+                    {
+                        // A control that sits in a tree is copied, here before the view's init.
+                        Panel holder = new Panel();
+                        holder.Controls.Add(new KeptPager { Kept = "kept", Shown = "shown" });
+                        view.DesignedControl = holder.Controls[0];
+                    }
+                    p.Form.Controls.Add(view);
+                };
+
+                Response r = WebHost.Get(new TestPage(build));
+                WebHost.Post(new TestPage(build), r, null);
+                KeptPager designed = (KeptPager)view.DesignedControl;
+                Assert.Equal("kept", designed.Kept);
+                Assert.Equal("shown", designed.Shown);
+            });
+        }
+
+        [Fact]
         public void PropertyEditorDialog_submit_raises_PropertyChanged_with_the_value_and_dependent_properties_and_cancel_does_not()
         {
             WebHost.Test(() =>
@@ -259,6 +286,38 @@ namespace Cms.Web.UI.Tests
             r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { list, "all" }, { rows[0].Groups[2].Value, "on" }, { rows[3].Groups[2].Value, "on" } });
             Assert.Empty((Array)value);
             Assert.Contains("aspNetDisabled", Regex.Match(r.Html, "<div id=\"[^\"]*repeaterPanel\"[^>]*>").Value);
+        }
+
+        /// <summary>
+        /// A pager with a persistable hidden property, a property only the CMS browses, and an
+        /// expandable property that is never saved.
+        /// </summary>
+        public class KeptPager : Pager
+        {
+            [Browsable(false), CmsPersistable(true)]
+            public string Kept { get; set; }
+
+            [Browsable(false), CmsBrowsable(true)]
+            public string Shown { get; set; }
+
+            [TypeConverter(typeof(ReadOnlyExpandableConverter))]
+            public Unit[] Sizes { get; set; }
+        }
+
+        /// <summary>
+        /// An expandable converter that reads text but writes none.
+        /// </summary>
+        public class ReadOnlyExpandableConverter : ExpandableObjectConverter
+        {
+            public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+            {
+                return sourceType == typeof(string);
+            }
+
+            public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
+            {
+                return false;
+            }
         }
 
         /// <summary>

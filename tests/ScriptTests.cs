@@ -95,7 +95,7 @@ namespace Cms.Web.UI.Tests
                     p.Form.Controls.Add(new TextBox { ID = "title" });
                     p.Loaded += (s, e) =>
                     {
-                        MonitorChanges.AssignCheckChangesScript(p, "Unsaved changes");
+                        MonitorChanges.AssignCheckChangesScript(p, "Unsaved changes aren't kept");
                         MonitorChanges.BypassButtons(bypass);
                     };
                 };
@@ -103,7 +103,7 @@ namespace Cms.Web.UI.Tests
 
                 Assert.Contains("var unsavedChanges = false;", r.Html);
                 Assert.Contains("window.onbeforeunload = confirmC;", r.Html);
-                Assert.Contains("if (!checkValues())\n\t\treturn confirmCloseChangesLocked('Unsaved changes', '', false);", r.Html.Replace("\r\n", "\n"));
+                Assert.Contains("if (!checkValues())\n\t\treturn confirmCloseChangesLocked('Unsaved changes aren\\u0027t kept', '', false);", r.Html.Replace("\r\n", "\n"));
                 Assert.Contains("needToConfirm=false;", r.Html);
                 Assert.Matches("<a [^>]*onclick=\"go\\(\\);javascript:needToConfirm = false;\"", r.Html);
                 Assert.Contains(Served(r.Html), b => Begins(b, "monitorChanges.js"));

@@ -21,7 +21,7 @@ namespace Telerik.Framework.Web.Design
 
         private Control designedControl;
         private string controlType;
-        private Dictionary<string, object> controlState;
+        private Dictionary<string, object> controlState = new Dictionary<string, object>();
         private string breadCrumbPath;
 
         #endregion
@@ -327,7 +327,12 @@ namespace Telerik.Framework.Web.Design
 
                 foreach (PropertyDescriptor prop in properties)
                 {
-                    if (prop.IsBrowsable)
+                    CmsBrowsableAttribute browsable = (CmsBrowsableAttribute)prop.Attributes[typeof(CmsBrowsableAttribute)];
+                    CmsPersistableAttribute persistable = (CmsPersistableAttribute)prop.Attributes[typeof(CmsPersistableAttribute)];
+
+                    // The same properties as SaveControl saves: persistable ones, then by the CMS
+                    // browsable attribute when present, else by the standard browsable setting.
+                    if ((persistable != null && persistable.Persistable) || ((browsable != null) ? browsable.Browsable : prop.IsBrowsable))
                     {
                         TypeConverter converter = null;
 
@@ -348,9 +353,11 @@ namespace Telerik.Framework.Web.Design
                         {
                             if (converter.GetPropertiesSupported())
                             {
-                                // Nested state must be present for every expandable property; a
-                                // missing key throws from the dictionary indexer.
-                                LoadControl(prop.GetValue(component), (Dictionary<string, object>)state[prop.Name]);
+                                // An expandable property that was not saved has no nested state
+                                // and is left as it is.
+                                object nested;
+                                state.TryGetValue(prop.Name, out nested);
+                                LoadControl(prop.GetValue(component), (Dictionary<string, object>)nested);
                             }
                             else
                             {

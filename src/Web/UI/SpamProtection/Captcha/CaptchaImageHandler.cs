@@ -40,9 +40,11 @@ namespace Telerik.Web.UI.SpamProtection.Captcha
                     Brush b = Brushes.Gray;
                     using (Bitmap bitmapError = new Bitmap(50, 50))
                     {
-                        Graphics g = Graphics.FromImage(bitmapError);
-                        GraphicsUnit pixel = GraphicsUnit.Pixel;
-                        g.FillRectangle(b, bitmapError.GetBounds(ref pixel));
+                        using (Graphics g = Graphics.FromImage(bitmapError))
+                        {
+                            GraphicsUnit pixel = GraphicsUnit.Pixel;
+                            g.FillRectangle(b, bitmapError.GetBounds(ref pixel));
+                        }
 
                         bitmapError.Save(app.Context.Response.OutputStream, ImageFormat.Gif);
                     }
