@@ -39,6 +39,7 @@ namespace Cms.Web.UI.Tests
             Assert.Equal("/p.aspx?a=1&c=3", ControlUtils.RemoveQueryStringKey("/p.aspx?a=1&b=2&c=3", "b"));
             Assert.Equal("/p.aspx", ControlUtils.RemoveQueryStringKey("/p.aspx", "b"));
             Assert.Equal("/p.aspx?a=x%26y%3dz+w&c=3", ControlUtils.RemoveQueryStringKey("/p.aspx?a=x%26y%3dz+w&b=2&c=3", "b"));
+            Assert.Equal("/p.aspx?t=a&t=b", ControlUtils.RemoveQueryStringKey("/p.aspx?t=a&b=2&t=b", "b"));
         }
 
         [Fact]

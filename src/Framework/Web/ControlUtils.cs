@@ -345,13 +345,14 @@ namespace Telerik.Framework.Web
                     return url;
 
                 // ParseQueryString unescapes the values, so they are encoded again when written
-                // back.
+                // back, each value of a repeated key on its own.
                 StringBuilder newQuery = new StringBuilder("?", url.Length);
 
                 foreach (string skey in nv.Keys)
                 {
                     if (skey != key)
-                        newQuery.AppendFormat("{0}={1}&", HttpUtility.UrlEncode(skey), HttpUtility.UrlEncode(nv[skey]));
+                        foreach (string value in nv.GetValues(skey))
+                            newQuery.AppendFormat("{0}={1}&", HttpUtility.UrlEncode(skey), HttpUtility.UrlEncode(value));
                 }
                 // This drops the trailing "&". When every key was removed, it drops the "?" itself
                 // and leaves the bare path.
