@@ -231,30 +231,44 @@ namespace Cms.Web.UI.Tests
 
         /// <summary>
         /// Starts the selector with the second catalog row as its value, ticks rows 1 and 3 (so the second is
-        /// dropped), then switches to "all" while ticking row 4.
+        /// dropped), then switches to "all" while ticking row 4. The value is read on every request, before the
+        /// rows exist on the first one.
         /// </summary>
         private static void AssertSelector(Func<Control> create, string attribute, Action<string[], object> assertTicked)
         {
             IWebUITypeEditor selector = null;
             object value = null;
+            object cleared = null;
             Action<TestPage> build = p =>
             {
                 Control control = create();
                 control.ID = "sel";
                 selector = (IWebUITypeEditor)control;
                 p.Form.Controls.Add(control);
-                p.PreRendered += (s, e) => value = p.IsPostBack ? selector.Value : null;
+                p.PreRendered += (s, e) =>
+                {
+                    value = selector.Value;
+                    if (((Array)value).Length > 0)
+                    {
+                        // A value set while the old rows exist is read back as set, then restored.
+                        selector.Value = Array.CreateInstance(value.GetType().GetElementType(), 0);
+                        cleared = selector.Value;
+                        selector.Value = value;
+                    }
+                };
             };
 
             Response r = WebHost.Get(new TestPage(build));
             MatchCollection rows = Regex.Matches(r.Html, "<span " + attribute + "=\"([^\"]*)\"><input[^>]*name=\"([^\"]*)\"");
             Assert.Equal(4, rows.Count);
             string[] values = rows.Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(new[] { values[1] }, ((Array)value).Cast<object>().Select(v => v.ToString()));
             string list = Regex.Match(r.Html, "type=\"radio\" name=\"([^\"]*)\" value=\"specific\" checked=\"checked\"").Groups[1].Value;
             Assert.NotEmpty(list);
 
             r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { list, "specific" }, { rows[0].Groups[2].Value, "on" }, { rows[2].Groups[2].Value, "on" } });
             assertTicked(values, value);
+            Assert.Empty((Array)cleared);
 
             r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { list, "all" }, { rows[0].Groups[2].Value, "on" }, { rows[3].Groups[2].Value, "on" } });
             Assert.Empty((Array)value);

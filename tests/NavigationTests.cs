@@ -113,6 +113,7 @@ namespace Cms.Web.UI.Tests
                     crumbs.AddBreadcrumbNode(new TestView("Modules", "Again", null, "Modules"), true);
                     crumbs.AddBreadcrumbNode(new TestView("Untitled", string.Empty, null, "Modules", "Untitled"), true);
                     crumbs.AddBreadcrumbNode(new TestView("Edit", "Edit", "id", "Modules", "List", "Edit"), true, "9", null);
+                    p.Form.Controls.Add(new BackendBreadcrumb { ID = "empty" });
                 }), "/Admin.aspx?x=1");
 
                 string[] links = Regex.Matches(response.Html, "<a[^>]*>[^<]*</a>").Cast<Match>().Select(m => m.Value).ToArray();
@@ -121,6 +122,7 @@ namespace Cms.Web.UI.Tests
                 Assert.Matches("href=\"/Admin.aspx\\?x=1&amp;route=Modules.List&amp;id=5&amp;parent=3\"[^>]*>List<", links[1]);
                 Assert.DoesNotContain("href", links[2]);
                 Assert.Matches("class=\"current\"[^>]*>Edit<", links[2]);
+                Assert.Contains("<div id=\"empty\">", response.Html);
             });
         }
 

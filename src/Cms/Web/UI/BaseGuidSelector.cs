@@ -35,9 +35,10 @@ namespace Telerik.Cms.Web.UI
             get
             {
                 // Merges the current checkbox states into selectedIds before returning. Ids whose
-                // rows are not in the repeater keep their earlier state. This dereferences the
-                // container, so read Value only after child controls exist.
-                this.UpdateSelectedIds();
+                // rows are not in the repeater keep their earlier state. Until the child controls
+                // are (re)built, after a set or before the first build, the stored ids are returned
+                // (none stored yet throws).
+                if (this.ChildControlsCreated) this.UpdateSelectedIds();
                 return this.selectedIds.ToArray();
             }
             set
@@ -362,7 +363,11 @@ namespace Telerik.Cms.Web.UI
         protected virtual void InitializeTemplate()
         {
             this.container = this.CreatePropertySelectorContainer();
-            this.dialogTemplate = ControlUtils.GetTemplate<DefaultDialogTemplate>(this.TemplatePath);
+            // A Template set by the caller is used; otherwise it is loaded from TemplatePath.
+            if (this.dialogTemplate == null)
+            {
+                this.dialogTemplate = ControlUtils.GetTemplate<DefaultDialogTemplate>(this.TemplatePath);
+            }
             this.dialogTemplate.InstantiateIn(this.container);
         }
 

@@ -42,8 +42,10 @@ namespace Telerik.Cms.Web.UI
             get
             {
                 // Checkbox states posted back are merged into selectedStrings first, so the
-                // returned array reflects what the user ticked and not only what was stored.
-                this.UpdateSelectedStrings();
+                // returned array reflects what the user ticked and not only what was stored. Until
+                // the child controls are (re)built, after a set or before the first build, the
+                // stored strings are returned as they are.
+                if (this.ChildControlsCreated) this.UpdateSelectedStrings();
 
                 // This throws if selectedStrings is still null, which happens when Value is read
                 // before any value, control state or child controls exist.
@@ -337,9 +339,8 @@ namespace Telerik.Cms.Web.UI
         protected virtual void InitializeTemplate()
         {
             this.container = this.CreatePropertySelectorContainer();
-            // The template is reloaded from TemplatePath on every creation, so any Template set
-            // earlier is overwritten.
-            this.dialogTemplate = ControlUtils.GetTemplate<DefaultDialogTemplate>(this.TemplatePath);
+            // A Template set by the caller is used; otherwise it is loaded from TemplatePath.
+            if (this.dialogTemplate == null) this.dialogTemplate = ControlUtils.GetTemplate<DefaultDialogTemplate>(this.TemplatePath);
             this.dialogTemplate.InstantiateIn(this.container);
         }
 

@@ -17,7 +17,7 @@ namespace Telerik.Cms.Web.UI.Backend
 
         private BackendBreadcrumb.LayoutContainer container;
         private BackendBreadcrumb.Item currentNode;
-        private List<CommandItem> breadcrumbItems;
+        private List<CommandItem> breadcrumbItems = new List<CommandItem>();
         private ITemplate layoutTemplate;
         private string currentItemCssClass;
         private int nodesCount;
