@@ -2,11 +2,14 @@ namespace Cms.Web.UI.Tests
 {
     using System;
     using System.Collections.Specialized;
+    using System.IO;
     using System.Text;
     using System.Text.RegularExpressions;
     using System.Web;
+    using System.Web.UI;
     using System.Web.UI.Adapters;
     using System.Web.UI.WebControls;
+    using Telerik.Cms.Web.UI;
     using Telerik.Cms.Web.UI.Adapters;
     using Xunit;
 
@@ -100,7 +103,15 @@ namespace Cms.Web.UI.Tests
         [Fact]
         public void CustomObjectLiteral_converts_its_text_to_the_object_type_and_formats_it()
         {
-            WebHost.Test(() => Assert.Contains("<h2>CustomObjectLiteral</h2>\n1,234.50\n", Serve("/Controls.aspx").Html));
+            WebHost.Test(() =>
+            {
+                Assert.Contains("<h2>CustomObjectLiteral</h2>\n1,234.50\n", Serve("/Controls.aspx").Html);
+                // A type outside mscorlib.
+                CustomObjectLiteral link = new CustomObjectLiteral { Text = "HTTP://Example.org", FormattedObjectType = typeof(Uri), DataFormatString = "<{0}>" };
+                StringWriter text = new StringWriter();
+                link.RenderControl(new HtmlTextWriter(text));
+                Assert.Equal("<http://example.org/>", text.ToString());
+            });
         }
 
         [Fact]

@@ -138,6 +138,16 @@ namespace Cms.Web.UI.Tests
             Assert.Contains("layout.ascx", missing.Message);
             Assert.Contains("System.Web.UI.WebControls.TextBox", missing.Message);
             Assert.Contains("title", missing.Message);
+
+            // A deep search meets the same ID in two naming containers and keeps the first.
+            GenericContainer<Panel> deep = new GenericContainer<Panel>(new Panel(), true);
+            foreach (string text in new[] { "first", "second" })
+            {
+                GenericContainer item = new GenericContainer();
+                item.Controls.Add(new Label { ID = "title", Text = text });
+                deep.Controls.Add(item);
+            }
+            Assert.Equal("first", ((Label)deep.FindControls<Label>()["title"]).Text);
         }
 
         [Fact]

@@ -32,6 +32,9 @@ namespace Cms.Web.UI.Tests
                     p.Form.Controls.Add(label);
                     p.Form.Controls.Add(new TextBox { ID = "name" });
                     p.Form.Controls.Add(dialog);
+                    UserControl user = new UserControl { ID = "uc" };
+                    user.Controls.Add(new Dialog { ID = "dlg", Text = "Other" });
+                    p.Form.Controls.Add(user);
                 }));
                 string html = HttpUtility.HtmlDecode(r.Html);
 
@@ -43,6 +46,7 @@ namespace Cms.Web.UI.Tests
                 Assert.Contains("function toglehelpbox(helpBoxId, formFieldId) ", html);
                 Assert.Matches("<div id=\"dlg\" class=\"Dialog\" style=\"display:none;position:absolute;\">\\s*<div class=\"DialogTitle\">\\s*Title\\s*</div><div>\\s*Dialog body", html);
                 Assert.Contains("DialogManager.GetInstance().AddDialog(new DialogWindow('dlg'));", html);
+                Assert.Contains("DialogManager.GetInstance().AddDialog(new DialogWindow('uc_dlg'));", html);
 
                 List<byte[]> served = Served(r.Html);
                 Assert.Contains(served, b => Begins(b, "common.js"));
@@ -153,12 +157,14 @@ namespace Cms.Web.UI.Tests
                 Response r = WebHost.Get(new TestPage(p =>
                 {
                     p.Form.Controls.Add(new CssFileLink { ID = "css", FileName = "~/Scripts.css", Media = "print" });
+                    p.Form.Controls.Add(new CssFileLink { ID = "imp", FileName = "~/Scripts.css", CssTagName = CssFileLink.TagNames.Import });
                     p.Form.Controls.Add(new JsFileLink { ID = "jq", ScriptType = JsFileLink.JavaScriptType.jQuery });
                     p.Form.Controls.Add(new JsFileLink { ID = "own", EmbeddedFileName = "Telerik.Cms.Web.UI.Resources.common.js" });
                 }));
                 string head = r.Html.Substring(0, r.Html.IndexOf("</head>", StringComparison.Ordinal));
 
                 Assert.Contains("<link href=\"/Scripts.css\" type=\"text/css\" rel=\"stylesheet\" media=\"print\"", head);
+                Assert.Matches("<style [^>]*>@import url\\(\"/Scripts.css\"\\);</style>", head);
                 List<byte[]> served = Served(head);
                 Assert.Equal(2, served.Count);
                 Assert.Contains(served, b => Begins(b, "jquery_1_3_1_min.js"));
@@ -167,7 +173,7 @@ namespace Cms.Web.UI.Tests
                 WebHost.Run("/Default.aspx", c =>
                 {
                     string css = Render(new CssFileLink { FileName = "~/Scripts.css", CssTagName = CssFileLink.TagNames.Import });
-                    Assert.Equal("<import type=\"text/css\" rel=\"stylesheet\" href=\"/Scripts.css\"/>", css);
+                    Assert.Equal("<style type=\"text/css\">@import url(\"/Scripts.css\");</style>", css);
                     string js = Render(new JsFileLink { ScriptType = JsFileLink.JavaScriptType.prototype });
                     Match src = Regex.Match(js, "^<script type=\"text/javascript\" src=\"(/WebResource.axd\\?[^\"]*)\"></script>$");
                     Assert.True(src.Success, js);

@@ -261,7 +261,12 @@ namespace Telerik.Cms.Web.UI
             else
             {
                 control = this.substControl;
-                control.RenderControl(writer);
+                // Cached responses served at once share this one control, so it renders for one
+                // request at a time.
+                lock (control)
+                {
+                    control.RenderControl(writer);
+                }
             }
 
             return (sw.ToString());

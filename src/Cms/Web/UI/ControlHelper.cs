@@ -222,7 +222,7 @@ namespace Telerik.Cms.Web.UI
                 catch (System.Reflection.TargetInvocationException ex)
                 {
                     string sourceAsm = control.GetType().AssemblyQualifiedName;
-                    string targetAsm = control.GetType().AssemblyQualifiedName;
+                    string targetAsm = clone.GetType().AssemblyQualifiedName;
                     Log.Exception(null, String.Format("source=\"{0}\", target=\"{1}\"", sourceAsm, targetAsm), ex);
                 }
             }

@@ -121,8 +121,9 @@ namespace Telerik.Cms.Web.UI
                 switch (this.CssTagName)
                 {
                     case TagNames.Import:
-                        writer.Write("<import ");
-                        break;
+                        // Browsers know no import element: a style element imports the sheet.
+                        writer.Write("<style type=\"text/css\"" + (string.IsNullOrEmpty(Media) ? string.Empty : " media=\"" + Media + "\"") + ">@import url(\"" + resolvedUrl + "\");</style>");
+                        return;
                     case TagNames.Link:
                         writer.Write("<link ");
                         break;
@@ -175,7 +176,9 @@ namespace Telerik.Cms.Web.UI
                 switch (this.CssTagName)
                 {
                     case TagNames.Import:
-                        control.TagName = "import";
+                        // Browsers know no import element: a style element imports the sheet.
+                        control.TagName = "style";
+                        control.InnerHtml = "@import url(\"" + fileUrl + "\");";
                         break;
                     case TagNames.Link:
                         control.TagName = "link";

@@ -25,9 +25,8 @@ namespace Telerik.Cms.Web.UI
                 object formattedObjectType = ViewState["FormattedObjectType"];
                 if (formattedObjectType != null)
                 {
-                    // The type is stored by FullName, so Type.GetType resolves it only for types
-                    // in the calling assembly or mscorlib. Any other type comes back as null, and
-                    // the text is then rendered as-is.
+                    // The type is stored by its assembly-qualified name, so Type.GetType resolves
+                    // it in whatever assembly it is defined.
                     return Type.GetType((string)formattedObjectType);
                 }
                 else
@@ -39,7 +38,7 @@ namespace Telerik.Cms.Web.UI
             set
             {
                 // Assigning null throws a NullReferenceException here.
-                ViewState["FormattedObjectType"] = value.FullName;
+                ViewState["FormattedObjectType"] = value.AssemblyQualifiedName;
             }
         }
 

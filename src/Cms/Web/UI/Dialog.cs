@@ -130,9 +130,9 @@ namespace Telerik.Cms.Web.UI
             output.RenderEndTag();
 
             // Registered while rendering, so it reaches the page only if the dialog renders inside
-            // the server form, before the form writes its startup scripts. The key is the ID, so
-            // each dialog adds its own call.
-            Page.ClientScript.RegisterStartupScript(typeof(Dialog), ID, GetScript(), true);
+            // the server form, before the form writes its startup scripts. The key is the
+            // ClientID, so each dialog adds its own call, even beside one with the same ID.
+            Page.ClientScript.RegisterStartupScript(typeof(Dialog), ClientID, GetScript(), true);
         }
 
         private string GetScript()

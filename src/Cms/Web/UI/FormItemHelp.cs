@@ -107,6 +107,7 @@ namespace Telerik.Cms.Web.UI
 
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
             if (!Page.ClientScript.IsStartupScriptRegistered("FormItemHelp_ClientScript"))
             {
                 // With ApplicationPath "/admin" the src is

@@ -152,7 +152,7 @@ namespace Telerik.Cms.Web.UI
             Dictionary<string, Control> list = new Dictionary<string, Control>();
 
             // IDs are unique only within a naming container. A deep search that meets the same ID
-            // twice makes Dictionary.Add throw ArgumentException.
+            // twice keeps the first control it found.
             if (this.searchAllNamingContainers)
             {
                 this.FindControls<RequiredType>(this.TemplateContainer.Controls, ref list);
@@ -174,7 +174,7 @@ namespace Telerik.Cms.Web.UI
         {
             foreach (Control control in controls)
             {
-                if (control is RequiredType && !string.IsNullOrEmpty(control.ID))
+                if (control is RequiredType && !string.IsNullOrEmpty(control.ID) && !list.ContainsKey(control.ID))
                 {
                     list.Add(control.ID, control);
                 }

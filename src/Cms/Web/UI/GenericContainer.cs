@@ -60,12 +60,11 @@ namespace Telerik.Cms.Web.UI
             }
 
             object control;
-            // The cache is keyed by id alone. A later call with the same id but another T casts
-            // the first result. A null result for an optional control is cached too, so a control
-            // added afterwards is not found.
-            if (!this.controlEntries.TryGetValue(id, out control))
+            // The cache is keyed by id alone. A cached null, or a cached control that is no T, is
+            // searched again for T, so a required lookup throws and another T gets its own result.
+            if (!this.controlEntries.TryGetValue(id, out control) || !(control is T))
             {
-                // first time. Find the control and add it to the collection.
+                // first time for this T. Find the control and add it to the collection.
 
                 control = this.FindTypedControl(id, typeof(T));
                 // Throws before caching, so a later call searches again.
@@ -74,7 +73,7 @@ namespace Telerik.Cms.Web.UI
                     this.ThrowException(typeof(T), id);
                 }
 
-                this.controlEntries.Add(id, control);
+                this.controlEntries[id] = control;
             }
 
             return (T)control;
