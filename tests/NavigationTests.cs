@@ -61,6 +61,19 @@ namespace Cms.Web.UI.Tests
                 Assert.Equal(new[] { 3 }, changes);
                 Assert.Matches("class=\"sf_PagerSelItem\"[^>]*>3</a>", second.Html);
                 Assert.Contains("PreviousPage", second.Html);
+
+                // A pager whose SelectedPage was never assigned starts on page 1, and Next goes to page 2.
+                Func<TestPage> unset = () => new TestPage(p =>
+                {
+                    Pager pager = new Pager { ID = "pager", LayoutTemplatePath = "~/Templates/Pager.ascx", PageCount = 30 };
+                    pager.SelectedPageChanged += (s, e) => changes.Add(((Pager)s).SelectedPage);
+                    p.Form.Controls.Add(pager);
+                });
+                first = WebHost.Get(unset());
+                Assert.Matches("class=\"sf_PagerSelItem\"[^>]*>1</a>", first.Html);
+                second = WebHost.Post(unset(), first, PostBackTo(first.Html, "Next »"));
+                Assert.Equal(new[] { 3, 2 }, changes);
+                Assert.Matches("class=\"sf_PagerSelItem\"[^>]*>2</a>", second.Html);
             });
         }
 

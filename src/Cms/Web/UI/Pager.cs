@@ -40,10 +40,10 @@ namespace Telerik.Cms.Web.UI
         /// </summary>
         private int pageCount;
         /// <summary>
-        /// Zero means "not set"; the SelectedPage getter turns it into 1, but the window and item
-        /// handlers read this field directly.
+        /// Starts at 1, the first page, because the window and item handlers read this field
+        /// directly; an assigned zero still reads back as 1 through the SelectedPage getter.
         /// </summary>
-        private int selectedPage;
+        private int selectedPage = 1;
         private bool _renderPageLinkAsUrl = false;
         /// <summary>
         /// Page numbers as strings, rebuilt by SetDataSource. Items are compared to
