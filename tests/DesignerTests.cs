@@ -12,6 +12,8 @@ namespace Cms.Web.UI.Tests
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using Telerik.Cms.Web.UI;
+    using Telerik.Cms.Web.UI.SpamProtection.Design;
+    using Telerik.Web.UI.SpamProtection;
     using Xunit;
 
     public class DesignerTests
@@ -95,6 +97,79 @@ namespace Cms.Web.UI.Tests
                 Assert.Equal("Pager", view.PropertyPath);
                 Assert.Matches("<div class=\"breadCrumb\"><a [^>]*>Pager</a></div>", r.Html);
                 Assert.Contains("name=\"view$CssClass\"", r.Html);
+            });
+        }
+
+        [Fact]
+        public void PropertyView_edits_a_nested_object_in_the_dialog_and_its_breadcrumb_leads_back_a_level()
+        {
+            WebHost.Test(() =>
+            {
+                PropertyView view = null;
+                Action<TestPage> build = p =>
+                {
+                    view = new PropertyView { ID = "view" };
+                    p.Form.Controls.Add(view);
+                    if (!p.IsPostBack)
+                    {
+                        view.DesignedControl = new BoxedControl();
+                    }
+                };
+                Func<Response, string, NameValueCollection> click = (page, pattern) => new NameValueCollection
+                {
+                    { "__EVENTTARGET", Regex.Match(page.Html, pattern + ".*?__doPostBack\\(&#39;([^&]*)&#39;").Groups[1].Value },
+                    { "__EVENTARGUMENT", string.Empty }
+                };
+
+                Response r = WebHost.Get(new TestPage(build));
+                r = WebHost.Post(new TestPage(build), r, click(r, "id=\"view_Layout\""));
+                r = WebHost.Post(new TestPage(build), r, click(r, "id=\"view_Box\""));
+                Assert.Equal("BoxedControl.Layout.Box", view.PropertyPath);
+
+                // The picker of the nested array opens the dialog with the nested object's value.
+                r = WebHost.Post(new TestPage(build), r, click(r, "id=\"view_Lines\""));
+                Match text = Regex.Match(r.Html, "<input[^>]*value=\"one,two\"[^>]*name=\"([^\"]*)\"");
+                Assert.True(text.Success, r.Html);
+
+                // Submitting sets the array and the enum dependent property, whose drop-down follows by number.
+                r = WebHost.Post(new TestPage(build), r, new NameValueCollection
+                {
+                    { text.Groups[1].Value, "one,two,three" },
+                    { "__EVENTTARGET", Regex.Match(r.Html, "id=\"([^\"]*submitButton)\"").Groups[1].Value.Replace('_', '$') },
+                    { "__EVENTARGUMENT", string.Empty }
+                });
+                Assert.Matches("name=\"view\\$Border\"[^>]*>\\s*<option value=\"0\">NotSet</option>(\\s*<option value=\"\\d\">\\w+</option>){2}\\s*<option selected=\"selected\" value=\"3\">Dashed</option>", r.Html);
+
+                // Three levels down, the breadcrumb of the second level leads back to it.
+                r = WebHost.Post(new TestPage(build), r, click(r, "id=\"view_Tags\""));
+                Assert.Equal("BoxedControl.Layout.Box.Tags", view.PropertyPath);
+                string box = Regex.Match(r.Html, "<a[^>]*__doPostBack\\(&#39;([^&]*)&#39;[^>]*>Box</a>").Groups[1].Value;
+                r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { "__EVENTTARGET", box }, { "__EVENTARGUMENT", string.Empty } });
+                Assert.Equal("BoxedControl.Layout.Box", view.PropertyPath);
+                Assert.Contains("name=\"view$Lines\"", r.Html);
+            });
+        }
+
+        [Fact]
+        public void SpamProtectorControlDesigner_shows_a_sample_only_with_a_designed_protector_and_a_template_to_fill()
+        {
+            WebHost.Test(() =>
+            {
+                // Its own template file is not on disk: the empty fallback template leaves nothing to fill.
+                Response r = WebHost.Get(new TestPage(p =>
+                {
+                    SpamProtectorControlDesigner designer = new SpamProtectorControlDesigner { ID = "designer" };
+                    p.Form.Controls.Add(designer);
+                    designer.DesignedControl = new SpamProtector { EnableCaptcha = true };
+                }));
+                Assert.Equal(200, r.StatusCode);
+                Assert.DoesNotContain("CaptchaImage.axd", r.Html);
+
+                // The host's designer with its template, but no protector to design.
+                r = WebHost.Get(new TestPage(p => p.Form.Controls.Add((Control)Activator.CreateInstance(BuildManager.GetType("Example.ExampleSpamProtectorDesigner", true)))));
+                Assert.Equal(200, r.StatusCode);
+                Assert.Contains("alt=\"Sample CAPTCHA\"", r.Html);
+                Assert.DoesNotContain("CaptchaImage.axd", r.Html);
             });
         }
 
@@ -259,6 +334,80 @@ namespace Cms.Web.UI.Tests
             r = WebHost.Post(new TestPage(build), r, new NameValueCollection { { list, "all" }, { rows[0].Groups[2].Value, "on" }, { rows[3].Groups[2].Value, "on" } });
             Assert.Empty((Array)value);
             Assert.Contains("aspNetDisabled", Regex.Match(r.Html, "<div id=\"[^\"]*repeaterPanel\"[^>]*>").Value);
+        }
+
+        /// <summary>
+        /// A control with settings two levels down: Layout.Box.
+        /// </summary>
+        public class BoxedControl : WebControl
+        {
+            private readonly BoxLayout layout = new BoxLayout();
+
+            public BoxLayout Layout
+            {
+                get { return this.layout; }
+            }
+        }
+
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public class BoxLayout
+        {
+            private readonly Box box = new Box();
+
+            public Box Box
+            {
+                get { return this.box; }
+            }
+        }
+
+        /// <summary>
+        /// Lines is edited in the dialog by LinesEditor; Tags can be drilled into.
+        /// </summary>
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public class Box
+        {
+            public Box()
+            {
+                this.Lines = new[] { "one", "two" };
+                this.Tags = new[] { "tag" };
+            }
+
+            [WebEditor("Cms.Web.UI.Tests.DesignerTests+LinesEditor, Cms.Web.UI.Tests")]
+            public string[] Lines { get; set; }
+
+            public string[] Tags { get; set; }
+
+            public BorderStyle Border { get; set; }
+        }
+
+        /// <summary>
+        /// Edits a string array as comma-separated text and sets the container's Border to Dashed.
+        /// </summary>
+        public class LinesEditor : WebUITypeEditor<string[]>, IControlPropertyEditor
+        {
+            private readonly TextBox text = new TextBox { ID = "text" };
+
+            public LinesEditor()
+            {
+                this.DependentProperties = new Dictionary<string, object> { { "Border", null } };
+            }
+
+            public IDictionary<string, object> DependentProperties { get; private set; }
+
+            public override string[] Value
+            {
+                get
+                {
+                    this.DependentProperties["Border"] = BorderStyle.Dashed;
+                    return this.text.Text.Split(',');
+                }
+                set { this.text.Text = string.Join(",", value); }
+            }
+
+            protected override void CreateChildControls()
+            {
+                this.Controls.Add(this.text);
+            }
         }
 
         /// <summary>

@@ -620,10 +620,10 @@ namespace Telerik.Cms.Web.UI
         }
 
         /// <summary>
-        /// Rebuilds PropertyPath from the root type name. If CommandName matches an existing
-        /// segment, the path is cut after it (breadcrumb). Otherwise CommandName is appended
-        /// (drilling in). For "Ctrl.A.B": "A" gives "Ctrl.A", "C" gives "Ctrl.A.B.C", and an empty
-        /// name gives "Ctrl".
+        /// Rebuilds PropertyPath from the root type name. If CommandName is the path below the root
+        /// of an existing level, the path is cut after it (breadcrumb). Otherwise CommandName is
+        /// appended (drilling in). For "Ctrl.A.B": "A" gives "Ctrl.A", "A.B" gives "Ctrl.A.B", "C"
+        /// gives "Ctrl.A.B.C", and an empty name gives "Ctrl".
         /// </summary>
         void editBtn_Command(object sender, CommandEventArgs e)
         {
@@ -648,7 +648,7 @@ namespace Telerik.Cms.Web.UI
                         PropertyPath += "." + name;
                     }
 
-                    if(name == e.CommandName)
+                    if(PropertyPath == DesignedControl.GetType().Name + "." + e.CommandName)
                     {
                         found = true;
                         break;
@@ -688,7 +688,7 @@ namespace Telerik.Cms.Web.UI
                 }
                 else
                 {
-                    val = desc.GetValue(DesignedControl);
+                    val = desc.GetValue(currentComponent);
                 }
             }
             catch (MethodAccessException ex)
@@ -702,7 +702,7 @@ namespace Telerik.Cms.Web.UI
                 }
                 else
                 {
-                    val = desc.GetValue(DesignedControl);
+                    val = desc.GetValue(currentComponent);
                 }
             }
 
@@ -732,8 +732,9 @@ namespace Telerik.Cms.Web.UI
 
         /// <summary>
         /// After the base sets the value, the bound control whose ID equals the property name gets
-        /// the new invariant string. If several controls match, the last one wins. Read-only
-        /// properties have no bound control and are not refreshed.
+        /// the new invariant string, or for an enum its number, which its drop-down items hold as
+        /// values. If several controls match, the last one wins. Read-only properties have no bound
+        /// control and are not refreshed.
         /// </summary>
         public override void SetProperty(object component, PropertyDescriptorCollection properties, string name, object value, out PropertyDescriptor desc)
         {
@@ -750,7 +751,7 @@ namespace Telerik.Cms.Web.UI
 
             if (txt != null)
             {
-                txt.Text = desc.Converter.ConvertToInvariantString(value);
+                txt.Text = desc.PropertyType.IsEnum ? ((int)value).ToString() : desc.Converter.ConvertToInvariantString(value);
             }
         }
     }

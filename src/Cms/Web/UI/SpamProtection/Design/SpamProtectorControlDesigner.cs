@@ -84,9 +84,9 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Design
 
             this.itemTemplate.InstantiateIn(this.container);
 
-            // Without a designed SpamProtector, no handlers or values are set. In that case
-            // OnPreRender passes a null component to CreateCaptchaImage.
-            if (this.DesignedControl != null)
+            // Without a designed SpamProtector, or with the empty fallback template that has no
+            // controls to fill, no handlers or values are set, and OnPreRender builds no sample.
+            if (this.DesignedControl != null && !(this.itemTemplate is DefaultItemTemplate))
             {
                 this.component = (Telerik.Web.UI.SpamProtection.SpamProtector)this.DesignedControl;
                 this.properties = System.ComponentModel.TypeDescriptor.GetProperties(this.component);
@@ -106,13 +106,16 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Design
         {
             base.OnPreRender(e);
 
-            CaptchaImage image = this.CreateCaptchaImage(this.component);
-            this.CacheCaptcha(image);
+            if (this.component != null)
+            {
+                CaptchaImage image = this.CreateCaptchaImage(this.component);
+                this.CacheCaptcha(image);
 
-            // OnPreRender runs after the change handlers, so the sample picture reflects settings
-            // edited in this same postback. Each render builds and caches a new image with a new
-            // id.
-            this.container.CaptchaImage.ImageUrl = this.GetCaptchaImageUrl(image);
+                // OnPreRender runs after the change handlers, so the sample picture reflects
+                // settings edited in this same postback. Each render builds and caches a new image
+                // with a new id.
+                this.container.CaptchaImage.ImageUrl = this.GetCaptchaImageUrl(image);
+            }
         }
 
         /// <summary>
@@ -528,7 +531,7 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Design
 
         /// <summary>
         /// Used when the template file is missing. It adds no controls, so every Container lookup
-        /// returns null.
+        /// returns null and CreateChildControls fills none of them.
         /// </summary>
         private class DefaultItemTemplate : System.Web.UI.ITemplate
         {
