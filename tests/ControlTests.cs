@@ -5,8 +5,10 @@ namespace Cms.Web.UI.Tests
     using System.Text;
     using System.Text.RegularExpressions;
     using System.Web;
+    using System.Web.UI;
     using System.Web.UI.Adapters;
     using System.Web.UI.WebControls;
+    using Telerik.Cms.Web.UI;
     using Telerik.Cms.Web.UI.Adapters;
     using Xunit;
 
@@ -74,6 +76,37 @@ namespace Cms.Web.UI.Tests
                     Assert.Single(Regex.Matches(post.Html, "checked=\"checked\""));
                     Assert.Matches("value=\"1\" type=\"radio\"[^>]*checked=\"checked\"[^>]*/><label>Green</label>", post.Html);
                 }
+
+                // A new choice replaces the one kept from the last postback.
+                Response changed = Serve("/Controls.aspx", again, "colours=2");
+                Assert.Contains("Selected index: 2", changed.Html);
+                Assert.Matches("value=\"2\" type=\"radio\"[^>]*checked=\"checked\"[^>]*/><label>Blue</label>", changed.Html);
+
+                // Bound again with fewer items, the list lists only the new panels and keeps the selection, also
+                // over a postback that sends no choice.
+                int selected = -2;
+                Func<TestPage> page = () => new TestPage(p =>
+                {
+                    TemplatedRadioButtonList list = new TemplatedRadioButtonList { ID = "list", SelectedIndex = 1 };
+                    list.ToggleTemplate = new CompiledTemplateBuilder(c => c.Controls.Add(new LiteralControl("More")));
+                    p.Form.Controls.Add(list);
+                    p.Loaded += (s, e) =>
+                    {
+                        if (!p.IsPostBack)
+                        {
+                            list.DataSource = new[] { "a", "b", "c" };
+                            list.DataBind();
+                            list.DataSource = new[] { "a", "b" };
+                            list.DataBind();
+                        }
+                    };
+                    p.PreRendered += (s, e) => selected = p.IsPostBack ? list.SelectedIndex : -2;
+                });
+                Response rebound = WebHost.Get(page());
+                Assert.Single(Regex.Matches(rebound.Html, "checked=\"checked\""));
+                Assert.Matches("var divElements = new Array\\('list_\\w+','list_\\w+'\\);", rebound.Html);
+                WebHost.Post(page(), rebound, null);
+                Assert.Equal(1, selected);
             });
         }
 

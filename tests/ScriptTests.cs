@@ -221,6 +221,11 @@ namespace Cms.Web.UI.Tests
                 Assert.Equal(2, changed);
                 Assert.Contains("\"selectedMode\":1", post.Html);
                 Assert.Matches("id=\"vs_ctl00_ctl00_selectSpecificItems\"[^>]*checked=\"checked\"", post.Html);
+
+                // A postback that leaves the hidden field as rendered keeps the values.
+                post = WebHost.Post(new TestPage(build), post, new NameValueCollection { { "vs$ctl00$ctl00$mode", "selectSpecificItems" } });
+                Assert.Equal(new[] { 3, 7 }, selected);
+                Assert.Contains("\"selectedMode\":1", post.Html);
             });
         }
 

@@ -213,10 +213,11 @@ namespace Telerik.Cms.Web.UI
         {
             get 
             {
-                // A cached index wins. Otherwise the first checked button is found, cached and
-                // returned, and -1 means none is checked.
+                // Once buttons exist, the first checked one is found, cached and returned, so a
+                // posted choice replaces the cached index. Otherwise the cached index is returned,
+                // and -1 means none is cached or checked.
                 object o = ViewState["selIn"];
-                if (o == null)
+                if (o == null || radioButtons != null)
                 {
                     int ind = 0;
                     if (radioButtons != null)
@@ -231,7 +232,7 @@ namespace Telerik.Cms.Web.UI
                             ind++;
                         }                        
                     }
-                    return -1;
+                    return o == null ? -1 : (int)o;
                 }
                 else
                 {
@@ -258,9 +259,13 @@ namespace Telerik.Cms.Web.UI
 
         protected override int CreateChildControls(System.Collections.IEnumerable dataSource, bool dataBinding)
         {
-            // Clears old controls so a rebind does not duplicate items. The radioButtons list is
-            // not cleared, so it keeps buttons from earlier builds.
+            // Clears old controls so a rebind does not duplicate items. The radioButtons and
+            // divElements lists start again too, so they hold this build's buttons and panels only.
             Controls.Clear();
+            // A choice posted to the buttons of an earlier build is cached before they are dropped.
+            SelectedIndex = SelectedIndex;
+            radioButtons = null;
+            divElements = null;
             int index = 0;
             if (dataSource != null)
             {
@@ -281,8 +286,8 @@ namespace Telerik.Cms.Web.UI
                         itemHeaderTemplate.InstantiateIn(this);
                     }
                     HtmlInputRadioButton button = new HtmlInputRadioButton();
-                    // SelectedIndex may scan radioButtons from a previous build; once a value is
-                    // cached, that index is checked here.
+                    // SelectedIndex scans the buttons built so far, which are checked only at the
+                    // cached index, so that index is checked here.
                     if (index == SelectedIndex)
                     {
                         button.Checked = true;
@@ -324,8 +329,7 @@ namespace Telerik.Cms.Web.UI
                     index++;
                 }
 
-                // The last checked button wins. The loop walks the whole list, including buttons
-                // kept from earlier builds.
+                // The last checked button wins. The loop walks the buttons of this build.
                 for (int i = 0; i < radioButtons.Count; i++)
                 {
                     if (radioButtons[i].Checked)

@@ -25,8 +25,9 @@ namespace Telerik.Cms.Web.UI
         private ITemplate template;
         private ValueSelectorContainer container;
         /// <summary>
-        /// Null until first read or a postback sets it; SelectedValues turns null into an empty
-        /// list, so callers never see null.
+        /// Null until first read or a postback sets it; SelectedValues then reads the values back
+        /// from the hidden field, which holds them from the last render, or turns null into an
+        /// empty list, so callers never see null.
         /// </summary>
         private List<K> selectedValues;
         private ScriptManager scriptManager;
@@ -106,7 +107,7 @@ namespace Telerik.Cms.Web.UI
             get
             {
                 if (this.selectedValues == null)
-                    this.selectedValues = new List<K>();
+                    this.selectedValues = (this.selectedValuesField == null || String.IsNullOrEmpty(this.selectedValuesField.Value)) ? new List<K>() : new JavaScriptSerializer().Deserialize<List<K>>(this.selectedValuesField.Value);
                 return this.selectedValues;
             }
             set
@@ -317,7 +318,11 @@ namespace Telerik.Cms.Web.UI
                     this.container.SelectSpecificItems.Checked = true;
                 }
                 else
+                {
+                    // An emptied list empties the field too, so no old values are read back.
+                    this.selectedValuesField.Value = String.Empty;
                     this.container.SelectAllItems.Checked = true;
+                }
             }
 
             base.OnPreRender(e);
