@@ -547,12 +547,12 @@ namespace Telerik.Cms.Web.UI
                 {
                     if (!containsQuestion)
                     {
-                        AppendParam(builder, name, this.Context.Request.Params[name], containsQuestion);
+                        AppendParam(builder, name, this.Context.Request.QueryString[name], containsQuestion);
                         containsQuestion = true;
                     }
                     else
                     {
-                        AppendParam(builder, name, this.Context.Request.Params[name], containsQuestion);
+                        AppendParam(builder, name, this.Context.Request.QueryString[name], containsQuestion);
                     }
                 }
             }
