@@ -341,6 +341,8 @@ namespace Cms.Web.UI.Tests
             IWebUITypeEditor selector = null;
             object value = null;
             object cleared = null;
+            // A new selector with nothing set reads an empty value before its rows exist.
+            Assert.Empty((Array)((IWebUITypeEditor)Activator.CreateInstance(create().GetType())).Value);
             Action<TestPage> build = p =>
             {
                 Control control = create();

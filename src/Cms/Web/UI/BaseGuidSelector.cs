@@ -17,7 +17,7 @@ namespace Telerik.Cms.Web.UI
         /// <summary>
         /// Null until Value is set, control state is loaded, or CreateChildControls runs.
         /// </summary>
-        protected List<Guid> selectedIds;
+        protected List<Guid> selectedIds = new List<Guid>();
         private ITemplate dialogTemplate;
         private string providerName;
         private PropertySelectorContainer container;
@@ -36,8 +36,7 @@ namespace Telerik.Cms.Web.UI
             {
                 // Merges the current checkbox states into selectedIds before returning. Ids whose
                 // rows are not in the repeater keep their earlier state. Until the child controls
-                // are (re)built, after a set or before the first build, the stored ids are returned
-                // (none stored yet throws).
+                // are (re)built, after a set or before the first build, the stored ids are returned.
                 if (this.ChildControlsCreated) this.UpdateSelectedIds();
                 return this.selectedIds.ToArray();
             }

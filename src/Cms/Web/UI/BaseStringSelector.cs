@@ -23,7 +23,7 @@ namespace Telerik.Cms.Web.UI
         /// <summary>
         /// Contains a list of the strings that are selected.
         /// </summary>
-        protected List<string> selectedStrings;
+        protected List<string> selectedStrings = new List<string>();
 
         private ITemplate dialogTemplate;
         private string providerName;
@@ -47,8 +47,6 @@ namespace Telerik.Cms.Web.UI
                 // stored strings are returned as they are.
                 if (this.ChildControlsCreated) this.UpdateSelectedStrings();
 
-                // This throws if selectedStrings is still null, which happens when Value is read
-                // before any value, control state or child controls exist.
                 return this.selectedStrings.ToArray();
             }
             set
