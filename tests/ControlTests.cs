@@ -84,9 +84,9 @@ namespace Cms.Web.UI.Tests
                 Assert.Matches("value=\"2\" type=\"radio\"[^>]*checked=\"checked\"[^>]*/><label>Blue</label>", changed.Html);
 
                 // Bound again with fewer items, the list lists only the new panels and keeps the selection, also
-                // over a postback that sends no choice.
+                // over a postback that sends no choice; an index set in code on a postback wins over the posted one.
                 int selected = -2;
-                Func<TestPage> page = () => new TestPage(p =>
+                Func<int, TestPage> page = set => new TestPage(p =>
                 {
                     TemplatedRadioButtonList list = new TemplatedRadioButtonList { ID = "list", SelectedIndex = 1 };
                     list.ToggleTemplate = new CompiledTemplateBuilder(c => c.Controls.Add(new LiteralControl("More")));
@@ -100,14 +100,22 @@ namespace Cms.Web.UI.Tests
                             list.DataSource = new[] { "a", "b" };
                             list.DataBind();
                         }
+                        else if (set >= 0)
+                        {
+                            list.SelectedIndex = set;
+                            list.DataSource = new[] { "a", "b" };
+                            list.DataBind();
+                        }
                     };
                     p.PreRendered += (s, e) => selected = p.IsPostBack ? list.SelectedIndex : -2;
                 });
-                Response rebound = WebHost.Get(page());
+                Response rebound = WebHost.Get(page(-1));
                 Assert.Single(Regex.Matches(rebound.Html, "checked=\"checked\""));
                 Assert.Matches("var divElements = new Array\\('list_\\w+','list_\\w+'\\);", rebound.Html);
-                WebHost.Post(page(), rebound, null);
+                WebHost.Post(page(-1), rebound, null);
                 Assert.Equal(1, selected);
+                WebHost.Post(page(0), rebound, new NameValueCollection { { "list", "1" } });
+                Assert.Equal(0, selected);
             });
         }
 

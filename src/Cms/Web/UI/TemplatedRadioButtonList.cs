@@ -242,6 +242,14 @@ namespace Telerik.Cms.Web.UI
             set
             {
                 ViewState["selIn"] = value;
+                // Buttons already built follow, so the getter reads the assigned index back.
+                if (radioButtons != null)
+                {
+                    for (int i = 0; i < radioButtons.Count; i++)
+                    {
+                        radioButtons[i].Checked = i == value;
+                    }
+                }
             }
         }
 
