@@ -186,17 +186,17 @@ namespace Telerik.Web.UI.SpamProtection
         }
 
         /// <summary>
-        /// Queries the control returns a flag indicating whether the server control post back data is valid or not. </para>
-        /// Also Queries the control whether to process all its child controls or handle post backs itself. </para>
+        /// Lets each enabled protector read its posted data from the panel. Always returns false, so
+        /// no change event is raised.
         /// </summary>
         public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
         {
             // The panel is created in CreateChildControls, so its child inputs must exist before
             // post data can be read from them.
-            Control autoBotFindPanel = FindControl("SpamProtectorPanel");
+            Control spamProtectorPanel = FindControl("SpamProtectorPanel");
             foreach (ISpamProtector sp in spamProtectors)
             {
-                sp.LoadPostBackData(autoBotFindPanel);
+                sp.LoadPostBackData(spamProtectorPanel);
             }
 
             // Returning false means RaisePostDataChangedEvent is never called for this control.
@@ -250,13 +250,11 @@ namespace Telerik.Web.UI.SpamProtection
         {
             // Order matters: LoadControlState reads index 0 as the CAPTCHA id string and index 1
             // as the render DateTime.
-            object[] state = new object[]
+            return new object[]
             {
                captcha.CaptchaImage.UniqueId,
                autoBotFind.MinSubmTimeStrat.RenderedAt
             };
-
-            return state;
         }
 
         /// <summary>
@@ -340,10 +338,10 @@ namespace Telerik.Web.UI.SpamProtection
                 {
                     // The panel always exists because CreateChildControls ran before PreRender.
                     Panel spamProtectorPanel = (Panel)FindControl("SpamProtectorPanel");
-                    Label errorMessage = new Label();
-                    errorMessage.Text = this.errorMessage;
-                    errorMessage.CssClass = errorMessageCssClass;
-                    spamProtectorPanel.Controls.Add(errorMessage);
+                    Label errorLabel = new Label();
+                    errorLabel.Text = this.errorMessage;
+                    errorLabel.CssClass = errorMessageCssClass;
+                    spamProtectorPanel.Controls.Add(errorLabel);
                 }
                 base.OnPreRender(e);
         }

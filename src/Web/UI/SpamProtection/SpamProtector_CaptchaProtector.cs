@@ -307,8 +307,8 @@ namespace Telerik.Web.UI.SpamProtection
                 
                 if (captchaLayoutTemplate == null)
                 {
-                    // Falls back to the built-in layout when the external ascx cannot be loaded,
-                    // so the CAPTCHA never renders without a template.
+                    // Falls back to the built-in layout when an override of CreateCaptchaLayoutTemplate
+                    // returns null; a missing external ascx throws in ControlUtils.GetTemplate instead.
                     captchaLayoutTemplate = new CaptchaProtector.DefaultTemplate();
                 }
 
@@ -326,9 +326,9 @@ namespace Telerik.Web.UI.SpamProtection
         /// </summary>
         protected virtual ITemplate CreateCaptchaLayoutTemplate()
         {
-            // Loads the ascx from CaptchaLayoutTemplatePath, or from the embedded resource named
-            // by CaptchaLayoutTemplateName when the path is empty.
-            ITemplate template = ControlUtils.GetTemplate(
+            // Loads the template from CaptchaLayoutTemplatePath; when that is empty, from this type's
+            // controlsConfig view map entry, else from the CaptchaLayoutTemplateName resource.
+            return ControlUtils.GetTemplate(
                                         CaptchaLayoutTemplatePath,
                                         CaptchaLayoutTemplateName,
                                         typeof(SpamProtector),
@@ -336,7 +336,6 @@ namespace Telerik.Web.UI.SpamProtection
                                         GetType(),
                                         string.Empty
                                                           );
-            return template;
         }
         #endregion
         #endregion

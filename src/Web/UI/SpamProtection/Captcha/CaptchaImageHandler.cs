@@ -37,13 +37,12 @@ namespace Telerik.Web.UI.SpamProtection.Captcha
 
                 if (ci == null)
                 {
-                    Brush b = Brushes.Gray;
                     using (Bitmap bitmapError = new Bitmap(50, 50))
                     {
                         using (Graphics g = Graphics.FromImage(bitmapError))
                         {
                             GraphicsUnit pixel = GraphicsUnit.Pixel;
-                            g.FillRectangle(b, bitmapError.GetBounds(ref pixel));
+                            g.FillRectangle(Brushes.Gray, bitmapError.GetBounds(ref pixel));
                         }
 
                         bitmapError.Save(app.Context.Response.OutputStream, ImageFormat.Gif);

@@ -200,7 +200,7 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Design
         /// </summary>
         private CaptchaImage CreateCaptchaImage(Telerik.Web.UI.SpamProtection.SpamProtector component)
         {
-            CaptchaImage image = new CaptchaImage
+            return new CaptchaImage
             {
                 BackgroundNoise = component.CaptchaBackgroundNoise,
                 Font = component.CaptchaFontFamilyName,
@@ -212,8 +212,6 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Design
                 TextLength = component.CaptchaLength,
                 Width = component.CaptchaImageWidth
             };
-
-            return image;
         }
 
         private string GetCaptchaImageUrl(CaptchaImage ci)
@@ -234,8 +232,8 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Design
                 ci.UniqueId,
                 ci,
                 null,
-                System.DateTime.Now.AddSeconds(System.Convert.ToDouble(120)),
-                System.TimeSpan.Zero,
+                System.DateTime.Now.AddSeconds(120),
+                System.Web.Caching.Cache.NoSlidingExpiration,
                 System.Web.Caching.CacheItemPriority.NotRemovable,
                 null);
         }
@@ -414,11 +412,11 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Design
             {
                 get
                 {
-                    if (this.captchaFontWarping == null)
+                    if (this.captchaFontWarp == null)
                     {
-                        this.captchaFontWarping = (System.Web.UI.WebControls.DropDownList)this.FindControl(typeof(System.Web.UI.WebControls.DropDownList), "CaptchaFontWarp", true);
+                        this.captchaFontWarp = (System.Web.UI.WebControls.DropDownList)this.FindControl(typeof(System.Web.UI.WebControls.DropDownList), "CaptchaFontWarp", true);
                     }
-                    return this.captchaFontWarping;
+                    return this.captchaFontWarp;
                 }
             }
 
@@ -518,7 +516,7 @@ namespace Telerik.Cms.Web.UI.SpamProtection.Design
             private System.Web.UI.WebControls.DropDownList captchaLength;
             private System.Web.UI.WebControls.DropDownList captchaFont;
             private System.Web.UI.WebControls.DropDownList captchaPossibleChars;
-            private System.Web.UI.WebControls.DropDownList captchaFontWarping;
+            private System.Web.UI.WebControls.DropDownList captchaFontWarp;
             private System.Web.UI.WebControls.DropDownList captchaBackgroundNoise;
             private System.Web.UI.WebControls.DropDownList captchaLineNoise;
 
