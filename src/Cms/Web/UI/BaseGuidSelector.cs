@@ -15,7 +15,7 @@ namespace Telerik.Cms.Web.UI
     public class BaseGuidSelector : WebUITypeEditor<Guid[]>
     {
         /// <summary>
-        /// Null until Value is set, control state is loaded, or CreateChildControls runs.
+        /// Contains a list of the ids that are selected.
         /// </summary>
         protected List<Guid> selectedIds = new List<Guid>();
         private ITemplate dialogTemplate;
@@ -149,7 +149,7 @@ namespace Telerik.Cms.Web.UI
         }
 
         /// <summary>
-        /// Gets or sets the text that appears in the ItemHeader
+        /// Gets or sets the text that is shown for the "Select all" item.
         /// </summary>
         public string SelectAllItemsText
         {
@@ -167,7 +167,7 @@ namespace Telerik.Cms.Web.UI
         }
 
         /// <summary>
-        /// Gets or sets the text that appears in the ItemHeader
+        /// Gets or sets the text that is shown for the "Select specific items" item.
         /// </summary>
         public string SelectSpecificItemsText
         {
@@ -285,9 +285,9 @@ namespace Telerik.Cms.Web.UI
             dataSource.TypeName = this.typeName;
             dataSource.SelectMethod = this.selectedMethod;
 
-            foreach (Parameter mixedParameter in this.SelectedParameters)
+            foreach (Parameter parameter in this.SelectedParameters)
             {
-                dataSource.SelectParameters.Add(mixedParameter);
+                dataSource.SelectParameters.Add(parameter);
             }
 
             dataSource.ObjectCreating += new ObjectDataSourceObjectEventHandler(DataSource_ObjectCreating);
@@ -431,7 +431,7 @@ namespace Telerik.Cms.Web.UI
         }
 
         /// <summary>
-        /// Clear the checkboxes in the ItemTemplate if the user wants to select only the featured items
+        /// Unchecks every item checkbox in the repeater; used when the user switches to "all items".
         /// </summary>
         private void ClearSelectedIds()
         {

@@ -21,7 +21,7 @@ namespace Telerik.Cms.Web.UI
             Default = OnMouseOver
         }
 
-        private ITemplate containerTemplate;
+        private ITemplate itemTemplate;
         /// <summary>
         /// Kept in a field rather than ViewState, so after a postback it is OnMouseOver (0) unless
         /// markup or code sets it again.
@@ -123,11 +123,11 @@ namespace Telerik.Cms.Web.UI
         {
             get
             {
-                return this.containerTemplate;
+                return this.itemTemplate;
             }
             set
             {
-                this.containerTemplate = value;
+                this.itemTemplate = value;
             }
         }
 
@@ -142,7 +142,7 @@ namespace Telerik.Cms.Web.UI
         /// <summary>
         /// Builds the child controls so the designer has content to render.
         /// </summary>
-        internal void GetDesignTimeHtml()
+        internal void EnsureDesignTimeChildControls()
         {
             this.EnsureChildControls();
         }

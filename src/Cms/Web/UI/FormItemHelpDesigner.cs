@@ -13,7 +13,7 @@ namespace Telerik.Cms.Web.UI
     /// </summary>
     public class FormItemHelpDesigner : ControlDesigner
     {
-        private TemplateGroupCollection col;
+        private TemplateGroupCollection templateGroups;
 
         public FormItemHelpDesigner()
         {
@@ -30,7 +30,7 @@ namespace Telerik.Cms.Web.UI
         {
             FormItemHelp control = (FormItemHelp)this.Component;
             // Child controls are built before the base designer renders the control.
-            control.GetDesignTimeHtml();
+            control.EnsureDesignTimeChildControls();
             return base.GetDesignTimeHtml();
         }
 
@@ -40,9 +40,9 @@ namespace Telerik.Cms.Web.UI
             {
                 // Built once and cached, so the ItemTemplate group is added only on the first
                 // call.
-                if (col == null)
+                if (templateGroups == null)
                 {
-                    col = base.TemplateGroups;
+                    templateGroups = base.TemplateGroups;
 
                     TemplateGroup templateGroup;
                     TemplateDefinition templateDef;
@@ -53,10 +53,10 @@ namespace Telerik.Cms.Web.UI
                     // The final true limits the template editor to server controls.
                     templateDef = new TemplateDefinition(this, "ItemTemplate", owner, "ItemTemplate", true);
                     templateGroup.AddTemplateDefinition(templateDef);           
-                    col.Add(templateGroup);
+                    templateGroups.Add(templateGroup);
                 }
 
-                return col;
+                return templateGroups;
             }
         }
 

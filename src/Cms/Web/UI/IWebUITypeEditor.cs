@@ -44,8 +44,8 @@ namespace Telerik.Cms.Web.UI
 		Control HostControl { get; set; }
 
 		/// <summary>
-		/// Controls if the <see cref="HostControl"/> should automatically inject itself in the
-		/// panel reserved for the web types.
+		/// Gets or sets whether the editor applies a new value as soon as <see cref="ValueChanged"/> is raised;
+		/// the host then hides its submit and cancel commands.
 		/// </summary>
 		bool AutoSelect { get; set; }
 

@@ -259,13 +259,7 @@ namespace Telerik.Cms.Web.UI
         /// </returns>
         protected override object SaveControlState()
         {
-            object[] state = new object[]
-            {
-                this.typeName,
-                this.propertyName
-            };
-
-            return state;
+            return new object[] { this.typeName, this.propertyName };
         }
 
         /// <summary>
@@ -529,11 +523,11 @@ namespace Telerik.Cms.Web.UI
             public void InstantiateIn(Control container)
             {
                 // Cover element
-                HtmlGenericControl btnGenericContainer = new HtmlGenericControl("div");
+                HtmlGenericControl coverDiv = new HtmlGenericControl("div");
                 // Full-page cover element behind the dialog. Its styling comes from
                 // PropertyDlg.css.
-                btnGenericContainer.Attributes.Add("class", "coverDiv");
-                container.Controls.Add(btnGenericContainer);
+                coverDiv.Attributes.Add("class", "coverDiv");
+                container.Controls.Add(coverDiv);
 
                 // Child dialog container control
                 // This control will haold the actual editor controls

@@ -137,16 +137,16 @@ namespace Telerik.Cms.Web.UI
                             break;
                         // Every segment must name an existing property. Find returns null
                         // otherwise, and the next line then throws.
-                        PropertyDescriptor desc2 = properties.Find(name, false);
-                        componentType = desc2.PropertyType;
-                        component = desc2.GetValue(component);
+                        PropertyDescriptor pathProperty = properties.Find(name, false);
+                        componentType = pathProperty.PropertyType;
+                        component = pathProperty.GetValue(component);
                         // Deeper levels take their descriptors from the property's child
                         // properties, which its type converter supplies, not from the value's own
                         // type.
-                        properties = desc2.GetChildProperties();
+                        properties = pathProperty.GetChildProperties();
                         if (breadCrumbPath.Length > 0)
                             breadCrumbPath += ".";
-                        breadCrumbPath += desc2.Name;
+                        breadCrumbPath += pathProperty.Name;
 
                         HtmlGenericControl separator = new HtmlGenericControl("span");
                         separator.Attributes.Add("class", "separator");
@@ -159,12 +159,12 @@ namespace Telerik.Cms.Web.UI
                         {
                             HtmlGenericControl selected = new HtmlGenericControl("span");
                             selected.Attributes.Add("class", "selected");
-                            selected.InnerText = string.Format("{0} ({1})", desc2.Name, desc2.PropertyType);
+                            selected.InnerText = string.Format("{0} ({1})", pathProperty.Name, pathProperty.PropertyType);
                             breadCrumbs.Controls.Add(selected);
                         }
                         else
                         {
-                            breadCrumbs.Controls.Add(CreateBreadcrumbButton(desc2.Name, breadCrumbPath));
+                            breadCrumbs.Controls.Add(CreateBreadcrumbButton(pathProperty.Name, breadCrumbPath));
                         }
                     }
                 }                
@@ -244,12 +244,12 @@ namespace Telerik.Cms.Web.UI
 
                 }
 
-                foreach (PropertyDescriptor prps in properties.Sort(new DescPropComparer()))
+                foreach (PropertyDescriptor property in properties.Sort(new DescPropComparer()))
                 {
                     // CmsBrowsableAttribute, when present, overrides the standard Browsable
                     // setting.
-                    CmsBrowsableAttribute browsableAttribute = (CmsBrowsableAttribute)prps.Attributes[typeof(CmsBrowsableAttribute)];
-                    bool isBrowsable = browsableAttribute != null ? browsableAttribute.Browsable : prps.IsBrowsable;
+                    CmsBrowsableAttribute browsableAttribute = (CmsBrowsableAttribute)property.Attributes[typeof(CmsBrowsableAttribute)];
+                    bool isBrowsable = browsableAttribute != null ? browsableAttribute.Browsable : property.IsBrowsable;
                     if (!isBrowsable)
                         continue;
 
@@ -259,27 +259,27 @@ namespace Telerik.Cms.Web.UI
 
                     try
                     {
-                        converter = prps.Converter;
+                        converter = property.Converter;
                         if (converter.CanConvertTo(typeof(string)))
                         {
                             isStringConvertible = true;
-                            stringValue = converter.ConvertToInvariantString(prps.GetValue(component));
+                            stringValue = converter.ConvertToInvariantString(property.GetValue(component));
                         }
                     }
                     catch (MethodAccessException ex)
                     {
-                        stringValue = Convert.ToString(prps.GetValue(component));
+                        stringValue = Convert.ToString(property.GetValue(component));
                         if (stringValue != null &&
-                            !stringValue.Equals(prps.PropertyType.ToString()))
+                            !stringValue.Equals(property.PropertyType.ToString()))
                         {
                             isStringConvertible = true;
                         }
                     }
                     catch (System.Security.SecurityException ex)
                     {
-                        stringValue = Convert.ToString(prps.GetValue(component));
+                        stringValue = Convert.ToString(property.GetValue(component));
                         if (stringValue != null &&
-                            !stringValue.Equals(prps.PropertyType.ToString()))
+                            !stringValue.Equals(property.PropertyType.ToString()))
                         {
                             isStringConvertible = true;
                         }
@@ -288,11 +288,11 @@ namespace Telerik.Cms.Web.UI
 
                     if (isStringConvertible)
                     {
-                        if (prps.Name.Equals("Html"))
+                        if (property.Name.Equals("Html"))
                             continue;
-                        if (desc != null && prps.Name.Equals(desc.Name))
+                        if (desc != null && property.Name.Equals(desc.Name))
                             continue;
-                        CreatePropertyItem(prps, component, converter, stringValue);
+                        CreatePropertyItem(property, component, converter, stringValue);
                     }
                 }
              }
@@ -460,8 +460,7 @@ namespace Telerik.Cms.Web.UI
 
         private LinkButton CreateEditorButton(string cmdName)
         {
-            LinkButton btn = CreateBreadcrumbButton(Messages.Edit, cmdName);
-            return btn;
+            return CreateBreadcrumbButton(Messages.Edit, cmdName);
         }
 
         private LinkButton CreateBreadcrumbButton(string text, string cmdName)
@@ -507,8 +506,7 @@ namespace Telerik.Cms.Web.UI
                     }
                     else
                     {
-                        string editorTypeName = ea.EditorTypeName;
-                        if (editorTypeName.IndexOf("Image") != -1)
+                        if (ea.EditorTypeName.IndexOf("Image") != -1)
                         {
                             editorType = "Telerik.FileManager.UrlWebEditor, Telerik.FileManager";
                         }

@@ -355,8 +355,8 @@ namespace Telerik.Cms.Web.UI
             this.container.SelectAllItems.Text = this.SelectAllItemsText;
             this.container.SelectSpecificItems.Text = this.SelectSpecificItemsText;
 
-            // The hidden field is added after the template so its fixed ID "selectedValues" is
-            // known to the client script through selectedValuesId.
+            // Hidden field carrying the selected values as JSON; its client ID is passed to the
+            // client script as selectedValuesId.
             this.selectedValuesField = new HiddenField();
             this.selectedValuesField.ID = "selectedValues";
             // ValueChanged fires only on a postback whose posted value differs from the last

@@ -121,7 +121,7 @@ namespace Telerik.Cms.Web.UI
         #region Methods accessed by the Editor
 
         /// <summary>
-        /// This method will be invoked by the IWebUIEditor implemntation.
+        /// This method will be invoked by the IWebUITypeEditor implemntation.
         /// </summary>
         /// <param name="value"></param>
         public virtual void EditValue(T value)

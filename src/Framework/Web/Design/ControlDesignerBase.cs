@@ -165,8 +165,7 @@ namespace Telerik.Framework.Web.Design
                 value = ((ICheckBoxControl)ctrl).Checked.ToString();
             }
 
-            PropertyDescriptorCollection collection = TypeDescriptor.GetProperties(component);
-            PropertyDescriptor prop = collection.Find(name, false);
+            PropertyDescriptor prop = TypeDescriptor.GetProperties(component).Find(name, false);
             try
             {
                 // A value that cannot be converted or set is logged and the property keeps its
@@ -222,8 +221,7 @@ namespace Telerik.Framework.Web.Design
                 // Old values are dropped so properties of a previous control type do not carry
                 // over.
                 controlState.Clear();
-                Type type = designedControl.GetType();
-                this.controlType = type.AssemblyQualifiedName;
+                this.controlType = designedControl.GetType().AssemblyQualifiedName;
                 SaveControl(designedControl, controlState);
             }
         }
@@ -514,12 +512,12 @@ namespace Telerik.Framework.Web.Design
             {
                 // The configured designer map takes precedence over designer attributes on the
                 // type.
-                string switchValue = string.Empty;
+                string designerTypeName = string.Empty;
 
                 var designerMap = Telerik.Framework.Configuration.ConfigHelper.Handler.ControlDesigners;
                 if (designerMap.ContainsKey(type.FullName))
                 {
-                    switchValue = designerMap[type.FullName].Value;
+                    designerTypeName = designerMap[type.FullName].Value;
                 }
                 else
                 {
@@ -534,11 +532,11 @@ namespace Telerik.Framework.Web.Design
                             {
                                 if (((ControlDesignerAttribute)att).DesignerType != null)
                                 {
-                                    switchValue = ((ControlDesignerAttribute)att).DesignerType.FullName;
+                                    designerTypeName = ((ControlDesignerAttribute)att).DesignerType.FullName;
                                 }
                                 else
                                 {
-                                    switchValue = ((ControlDesignerAttribute)att).DesignerTypeName;
+                                    designerTypeName = ((ControlDesignerAttribute)att).DesignerTypeName;
                                 }
                             }
                         }
@@ -546,9 +544,9 @@ namespace Telerik.Framework.Web.Design
                 }
 
                 // No mapping and no attribute means the type has no designer and null is returned.
-                if (switchValue != string.Empty)
+                if (designerTypeName != string.Empty)
                 {
-                    Type designerType = TypeResolutionService.ResolveType(switchValue);
+                    Type designerType = TypeResolutionService.ResolveType(designerTypeName);
                     // The resolved type must derive from ControlDesigner and have a public
                     // parameterless constructor, or this cast or creation throws.
                     return (ControlDesigner)Activator.CreateInstance(designerType);
