@@ -49,10 +49,10 @@ namespace Telerik.Cms.Web.UI
         {
             get
             {
-                object obj2 = this.ViewState["AllowReturn"];
+                object allowReturn = this.ViewState["AllowReturn"];
                 // A missing entry counts as true, so a step allows return until it is explicitly
                 // set to false.
-                return ((obj2 == null) || ((bool)obj2));
+                return ((allowReturn == null) || ((bool)allowReturn));
             }
             set
             {
@@ -109,10 +109,10 @@ namespace Telerik.Cms.Web.UI
         {
             get
             {
-                object obj2 = this.ViewState["StepType"];
-                if (obj2 != null)
+                object stepType = this.ViewState["StepType"];
+                if (stepType != null)
                 {
-                    return (WizardStepType) obj2;
+                    return (WizardStepType) stepType;
                 }
                 return WizardStepType.Auto;
             }

@@ -343,9 +343,9 @@ namespace Telerik.Cms.Web.UI
         {
             // generate a "normalized" list of pages
             this.pages = new List<string>();
-            // Works out the first page number (start) and the exclusive end (shift) of the window
+            // Works out the first page number (start) and the exclusive end of the window
             // around selectedPage. For example, range 10, selected 12, count 30 gives start 8 and
-            // shift 18, so pages 8..17 are shown.
+            // end 18, so pages 8..17 are shown.
             int range = this.PagesRange;
             int start = 0;
             // Near the start, the window is anchored at page 1. With range 10 and selected 3,
@@ -358,26 +358,26 @@ namespace Telerik.Cms.Web.UI
                 start = pageCount - range + 1;
 
             // Near the end, start = count - range + 1. For example, count 12, range 10, selected 11
-            // gives start 3 and shift 13, so pages 3..12 are shown.
-            int shift = 0;
+            // gives start 3 and end 13, so pages 3..12 are shown.
+            int end = 0;
             if (selectedPage < (range / 2))
-                shift = range;
+                end = range;
 
             else if ((selectedPage + (range / 2)) < pageCount)
-                shift = selectedPage + (range / 2 + 1);
+                end = selectedPage + (range / 2 + 1);
 
             else
-                shift = pageCount + 1;
+                end = pageCount + 1;
 
             // When there are fewer pages than the range, start goes to zero or below. Both ends
             // move right by the same amount so the window width stays the same.
             if (start < 1)
             {
-                shift += (0 - start) + 1;
+                end += (0 - start) + 1;
                 start = 1;
             }
 
-            for (int i = start; i < shift; i++)
+            for (int i = start; i < end; i++)
             {
                 pages.Add(i.ToString());
                 // Stops once the last page is added, so the moved window never lists pages above
@@ -531,10 +531,8 @@ namespace Telerik.Cms.Web.UI
             StringBuilder builder = new StringBuilder();
             if (Telerik.CmsContext.CurrentUrl != null)
             {
-                HttpContext ctx = HttpContext.Current;
-
                 // append the current os page path
-                builder.Append(ctx.Request.CurrentExecutionFilePath);
+                builder.Append(HttpContext.Current.Request.CurrentExecutionFilePath);
             }
             
             bool containsQuestion = false;
@@ -658,8 +656,8 @@ namespace Telerik.Cms.Web.UI
         {
             if (e.Item.ItemType == ListItemType.Item || e.Item.ItemType == ListItemType.AlternatingItem)
             {
-                HyperLink button = e.Item.FindControl("SingleItem") as HyperLink;
-                if (button != null)
+                HyperLink link = e.Item.FindControl("SingleItem") as HyperLink;
+                if (link != null)
                 {
                     // get index and select the link in the pages list
                     int index = e.Item.ItemIndex;
@@ -668,18 +666,18 @@ namespace Telerik.Cms.Web.UI
                     if (pages[index] == this.selectedPage.ToString())
                     {
                         // The current page is shown as a link that does not navigate.
-                        button.NavigateUrl = "javascript:void(0)";
-                        button.CssClass = this.SelectedItemCssClass;
+                        link.NavigateUrl = "javascript:void(0)";
+                        link.CssClass = this.SelectedItemCssClass;
 
                         // set label;
-                        button.Text = pages[index];
+                        link.Text = pages[index];
                     }
                     else
                     {
                         // Other pages link to the same URL with Page set to that page number.
-                        button.NavigateUrl = this.GetPageUrl(Int32.Parse(pages[index]));
-                        button.Text = pages[index];
-                        button.CssClass = this.ItemCssClass;
+                        link.NavigateUrl = this.GetPageUrl(Int32.Parse(pages[index]));
+                        link.Text = pages[index];
+                        link.CssClass = this.ItemCssClass;
                     }
                 }
             }
@@ -692,8 +690,7 @@ namespace Telerik.Cms.Web.UI
 
                     if (previousPage.Visible)
                     {
-                        int index = this.selectedPage - 1;
-                        previousPage.NavigateUrl = this.GetPageUrl(index);
+                        previousPage.NavigateUrl = this.GetPageUrl(this.selectedPage - 1);
                     }
                 }
             }
@@ -705,8 +702,7 @@ namespace Telerik.Cms.Web.UI
                     nextPage.Visible = this.selectedPage < this.pageCount;
                     if (nextPage.Visible)
                     {
-                        int index = this.selectedPage + 1;
-                        nextPage.NavigateUrl = this.GetPageUrl(index);
+                        nextPage.NavigateUrl = this.GetPageUrl(this.selectedPage + 1);
                     }
                 }
             }

@@ -151,14 +151,14 @@ namespace Telerik.Cms.Web.UI
         {
             get
             {
-                object user = ViewState["TemplatePath"];
-                if (user == null)
+                object value = ViewState["TemplatePath"];
+                if (value == null)
                 {
                     return "~/Sitefinity/Admin/ControlTemplates/Common/ShowHide.ascx";
                 }
                 else
                 {
-                    return (string)user;
+                    return (string)value;
                 }
             }
             set
@@ -173,8 +173,8 @@ namespace Telerik.Cms.Web.UI
             {
                 if (this.controlTemplate == null)
                 {
-                    // With no template set, the user control at TemplatePath is loaded again on
-                    // each get.
+                    // With no template set, the template for TemplatePath is looked up again (in
+                    // the application cache) on each get; it is not stored in controlTemplate.
                     return ControlUtils.GetTemplate<DefaultTemplate>(this.TemplatePath);
                 }
 
@@ -205,9 +205,7 @@ namespace Telerik.Cms.Web.UI
             this.container.HideHolder.Visible = true;
             this.container.ShowHolder.Visible = false;
             
-            CommandEventArgs args = new CommandEventArgs(CommandName, CommandArgument);
-
-            OnHide(args);
+            OnHide(new CommandEventArgs(CommandName, CommandArgument));
         }
 
         /// <summary>
@@ -218,9 +216,7 @@ namespace Telerik.Cms.Web.UI
             this.container.HideHolder.Visible = false;
             this.container.ShowHolder.Visible = true;
             
-            CommandEventArgs args = new CommandEventArgs(CommandName, CommandArgument);
-
-            OnShow(args);            
+            OnShow(new CommandEventArgs(CommandName, CommandArgument));            
         }
 
         protected void OnShow(CommandEventArgs e)

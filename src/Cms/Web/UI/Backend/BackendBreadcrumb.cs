@@ -30,7 +30,7 @@ namespace Telerik.Cms.Web.UI.Backend
             set { this.currentNode = value; }
         }
 
-        [WebSysTemplate("Telerik.Cms.Web.UI.Resources.ControlTemplates.AdminBreadcrumb.ascx", "ControlPanel_Breadcrumb_Template_Desc", "/Common/", false, "2008-11-16")]
+        [WebSysTemplate(LayoutTemplateName, "ControlPanel_Breadcrumb_Template_Desc", "/Common/", false, "2008-11-16")]
         public virtual string LayoutTemplatePath
         {
             get
@@ -236,7 +236,7 @@ namespace Telerik.Cms.Web.UI.Backend
         }
 
         /// <summary>
-        /// A CommandItem with an optional ParentNode. The two-argument-shorter constructor leaves
+        /// A CommandItem with an optional ParentNode. The constructor without a parent argument leaves
         /// the parent null.
         /// </summary>
         public class Item : CommandItem

@@ -1,16 +1,16 @@
 namespace Telerik.Cms.Web.UI.Backend
 {
 	/// <summary>
-	/// Revolves around _command arguments
+	/// Revolves around command arguments
 	/// </summary>
 	public enum CommandMode
 	{
 		/// <summary>
-		/// Don't use any _command arguments
+		/// Don't use any command arguments
 		/// </summary>
 		None = 0,
 		/// <summary>
-		/// Use _command arguments like Command=Delete&amp;Id=3
+		/// Use command arguments like Command=Delete&amp;Id=3
 		/// </summary>
 		QueryString = 1,
 		/// <summary>
