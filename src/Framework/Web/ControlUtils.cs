@@ -37,8 +37,7 @@ namespace Telerik.Framework.Web
         public static ITemplate GetTemplate<defaultTemplate>(string virtualPath)
             where defaultTemplate : ITemplate, new()
         {
-            // we use the resource if the virtual path is empty. 
-            // we add some kind of prefix so all templates will be under the same category.
+            // Without a virtual path, the default template type's full name is the cache key.
             // Remark: The HostELement cache does not allow us to have a name like: typeof(template).Name
             string cacheKey = String.IsNullOrEmpty(virtualPath) ? typeof(defaultTemplate).FullName : virtualPath;
 
@@ -60,10 +59,7 @@ namespace Telerik.Framework.Web
                 }
                 else // take the default template and return it.
                 {
-                    // ITemplate may be a struct; default(T) is non-null only for value types, so
-                    // reference types are always created with new().
-                    defaultTemplate dtemplate = default(defaultTemplate) == null ? new defaultTemplate() : default(defaultTemplate);
-                    itemplate = dtemplate;
+                    itemplate = new defaultTemplate();
                     HostingEnvironment.Cache[cacheKey] = itemplate;
                 }
             }
@@ -109,27 +105,27 @@ namespace Telerik.Framework.Web
                     if (!string.IsNullOrEmpty(additionalTemplateKey))
                     {
                         // see if the additionalTemplateKey is pipe-separated (logically means the template supports combined views)
-                        string combinedKey = string.Empty;
+                        string firstViewKey = string.Empty;
                         const char separator = '|';
                         // For example, the key "list|detail" is first looked up whole. If that
                         // fails, "list" is tried, and after that the view's own LayoutTemplatePath
                         // is used.
                         int separatorIndex = additionalTemplateKey.IndexOf(separator);
 
-                        // combinedKey contains the string before the separator, if there is a separator in the whole string, otherwise holds an empty string
+                        // firstViewKey contains the string before the separator, if there is a separator in the whole string, otherwise holds an empty string
                         if (separatorIndex > -1)
                         {
-                            combinedKey = additionalTemplateKey.Substring(0, separatorIndex);
+                            firstViewKey = additionalTemplateKey.Substring(0, separatorIndex);
                         }
 
                         // additionalTemplateKey holds the whole string
-                        // combinedKey holds a part of the string before the separator
+                        // firstViewKey holds a part of the string before the separator
                         AdditionalTemplateElement viewAdditionalTemplate;
                         if (vm.AdditionalTemplates.TryGetValue(additionalTemplateKey, out viewAdditionalTemplate))
                         {
                             templatePath = viewAdditionalTemplate.LayoutTemplatePath;
                         }
-                        else if (!string.IsNullOrEmpty(combinedKey) && vm.AdditionalTemplates.TryGetValue(combinedKey, out viewAdditionalTemplate))
+                        else if (!string.IsNullOrEmpty(firstViewKey) && vm.AdditionalTemplates.TryGetValue(firstViewKey, out viewAdditionalTemplate))
                         {
                             templatePath = viewAdditionalTemplate.LayoutTemplatePath;
                         }
@@ -168,7 +164,6 @@ namespace Telerik.Framework.Web
         public static ITemplate GetTemplate(string virtualPath, string resourceFileName, Type assemblyInfo, Type localizationAssemblyInfo)
         {
             // we use the resource if the virtual path is empty. 
-            // we add some kind of prefix so all templates will be under the same category.
             // Remark: The HostELement cache does not allow us to have a name like: typeof(template).Name
             string cacheKey = String.IsNullOrEmpty(virtualPath) ? resourceFileName + ", " + assemblyInfo.Assembly.FullName : virtualPath;
 
@@ -200,9 +195,9 @@ namespace Telerik.Framework.Web
                     }
 
                     // the template is not an ascx, mean a .htm file. We load it and read its datas
-                    using (StreamReader block = System.IO.File.OpenText(HttpContext.Current.Server.MapPath(virtualPath)))
+                    using (StreamReader reader = System.IO.File.OpenText(HttpContext.Current.Server.MapPath(virtualPath)))
                     {
-                        tempalteDeclaration = block.ReadToEnd();
+                        tempalteDeclaration = reader.ReadToEnd();
                     }
                 }
                 // no virtual path specified, get it from the resx
@@ -516,7 +511,7 @@ namespace Telerik.Framework.Web
             where T : Control
         {
             // This walks the tree the same way as ControlHelper.GetChildControls, in pre-order and
-            // excluding the root, but it uses an exact type test through the generic constraint.
+            // excluding the root; "is T" matches derived types too, like the IsAssignableFrom test there.
             foreach (Control control in controls)
             {
                 if (control is T)

@@ -54,7 +54,7 @@ namespace Telerik.Cms.Web.UI
         #region ICacheSubstitutionControl <CacheSubstitutionCompositeControl> Members
 
         /// <summary>
-        /// True only for the clone the helper renders at substitution time.
+        /// Set by CacheSubstitutionHelper on the instances it renders outside the cached page.
         /// </summary>
         private bool isSubst;
         /// <summary>
@@ -95,7 +95,7 @@ namespace Telerik.Cms.Web.UI
         /// Gets a value indicating whether <see cref="System.Web.HttpResponse"/> callBack method.
         /// If the value is null/false, the control will be instantiated as a substitution bases on virtual resources.
         /// </summary>
-        public virtual System.Web.HttpResponseSubstitutionCallback SubstitutionCallback { get { return (System.Web.HttpResponseSubstitutionCallback)null; } }
+        public virtual System.Web.HttpResponseSubstitutionCallback SubstitutionCallback { get { return null; } }
 
         /// <summary>
         /// Gets a value if the substitution is enabled.

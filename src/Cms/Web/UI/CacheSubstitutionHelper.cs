@@ -61,10 +61,10 @@ namespace Telerik.Cms.Web.UI
 
             if (entryPoint != null && entryPoint.AllowCacheSubstitution)
             {
-                System.Web.HttpResponseSubstitutionCallback hrsc;
+                System.Web.HttpResponseSubstitutionCallback callback;
 
 
-                CacheSubstitutionHelper<T> css = new CacheSubstitutionHelper<T>(substitutionControl);
+                CacheSubstitutionHelper<T> helper = new CacheSubstitutionHelper<T>(substitutionControl);
 
                 if (substitutionControl.PageMode == SubstitutionPageMode.Default)
                 {
@@ -72,24 +72,24 @@ namespace Telerik.Cms.Web.UI
                     // control render inline instead.
                     if (substitutionControl.SubstitutionCallback == null) return (false);
 
-                    hrsc = substitutionControl.SubstitutionCallback;
+                    callback = substitutionControl.SubstitutionCallback;
                 }
                 else
                 {
-                    hrsc = new System.Web.HttpResponseSubstitutionCallback(css.Render);
+                    callback = new System.Web.HttpResponseSubstitutionCallback(helper.Render);
                 }
 
-                substitutionControl.SubstitutionHelper = css;
+                substitutionControl.SubstitutionHelper = helper;
 
                 // Full mode renders immediately to capture content and still returns false, so the
                 // control renders into Output.
                 if (substitutionControl.PageMode != SubstitutionPageMode.Full)
                 {
-                    context.Response.WriteSubstitution(hrsc);
+                    context.Response.WriteSubstitution(callback);
                     return (true);
                 }
 
-                css.Render(context);
+                helper.Render(context);
             }
 
             return (false);
@@ -105,7 +105,7 @@ namespace Telerik.Cms.Web.UI
             // recorded for replay, and that content is returned once.
             if (this.substControl.Output != null)
             {
-                string _renderedContent = this.substControl.Output.InnerWriter.ToString();
+                string renderedContent = this.substControl.Output.InnerWriter.ToString();
 
 
                 CacheSubstitutionHelper<T>.NamingContainer prevNamingContainer = null;
@@ -138,12 +138,12 @@ namespace Telerik.Cms.Web.UI
                     }
                 }
 
-                Page tPage = this.substControl.Page;
+                Page page = this.substControl.Page;
 
-                this.pageId = tPage.ID;
-                if (tPage.Form != null)
+                this.pageId = page.ID;
+                if (page.Form != null)
                 {
-                    this.formId = tPage.Form.ID;
+                    this.formId = page.Form.ID;
                 }
                 else
                 {
@@ -157,7 +157,7 @@ namespace Telerik.Cms.Web.UI
                 this.substControl.Output = null; // after this, the next callback call will be to this.Render
                 this.substControl.Page = null; // after this, the next callback call will be to this.Render
 
-                return (_renderedContent);
+                return (renderedContent);
             }
 
 
@@ -201,7 +201,7 @@ namespace Telerik.Cms.Web.UI
 
                     if (this.namingConainer != null)
                     {
-                        NamingContainer decedentContainer = null;
+                        NamingContainer descendantContainer = null;
                         // The saved chain runs from the innermost container outward through
                         // Parent. The control is nested into it so client IDs match the original
                         // page.
@@ -210,19 +210,19 @@ namespace Telerik.Cms.Web.UI
                             NamingContainer currentContainer = new NamingContainer();
                             currentContainer.ID = namingContainer.ID;
 
-                            if (decedentContainer == null)
+                            if (descendantContainer == null)
                             {
                                 currentContainer.Controls.Add(control);
                             }
                             else
                             {
-                                currentContainer.Controls.Add(decedentContainer);
+                                currentContainer.Controls.Add(descendantContainer);
                             }
 
-                            decedentContainer = currentContainer;
+                            descendantContainer = currentContainer;
                         }
 
-                        form.Controls.Add(decedentContainer);
+                        form.Controls.Add(descendantContainer);
                     }
                     else
                     {

@@ -94,7 +94,7 @@ namespace Telerik.Cms.Web.UI
         /// Gets a value indicating whether <see cref="System.Web.HttpResponse"/> callBack method.
         /// If the value is null/false, the control will be instantiated as a substitution bases on virtual resources.
         /// </summary>
-        public virtual System.Web.HttpResponseSubstitutionCallback SubstitutionCallback { get { return (System.Web.HttpResponseSubstitutionCallback)null; } }
+        public virtual System.Web.HttpResponseSubstitutionCallback SubstitutionCallback { get { return null; } }
 
         /// <summary>
         /// Gets a value if the substitution is enabled.

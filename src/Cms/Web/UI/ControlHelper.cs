@@ -87,10 +87,10 @@ namespace Telerik.Cms.Web.UI
 
 
         /// <summary>
-        /// Gets the content placeholders.
+        /// Gets all descendant controls of the given type.
         /// </summary>
         /// <param name="control">The control.</param>
-        /// <param name="type">The list.</param>
+        /// <param name="type">The type to match.</param>
         /// <returns></returns>
         public static IList<Control> GetChildControls(Control control, Type type)
         {
@@ -113,7 +113,7 @@ namespace Telerik.Cms.Web.UI
         /// Fills the list provided as a param with all the controls that are instance of type in the provided container.
         /// </summary>
         /// <param name="controls">The controlCollection.</param>
-        /// <param name="type">The instance of the control.</param>
+        /// <param name="type">The type to match.</param>
         /// <param name="list">The list.</param>
         public static void GetChildControls(ControlCollection controls, Type type, ref IList<Control> list)
         {
@@ -194,7 +194,6 @@ namespace Telerik.Cms.Web.UI
         /// <param name="validateCloneProperty">Delegate that can be used to check if a clone property is correct.</param>
         public static Control Clone(Control control, ValidateCloneProperty validateCloneProperty)
         {
-            UserControl uc;
             object clone;
 
             lock (ControlHelper.syncRoot)
@@ -204,8 +203,7 @@ namespace Telerik.Cms.Web.UI
                 // the code-behind type.
                 if (control is UserControl)
                 {
-                    uc = (UserControl)control;
-                    clone = ControlUtils.LoadControl(uc.AppRelativeVirtualPath);
+                    clone = ControlUtils.LoadControl(((UserControl)control).AppRelativeVirtualPath);
                 }
                 else
                 {
@@ -221,9 +219,9 @@ namespace Telerik.Cms.Web.UI
                 }
                 catch (System.Reflection.TargetInvocationException ex)
                 {
-                    string sourceAsm = control.GetType().AssemblyQualifiedName;
-                    string targetAsm = clone.GetType().AssemblyQualifiedName;
-                    Log.Exception(null, String.Format("source=\"{0}\", target=\"{1}\"", sourceAsm, targetAsm), ex);
+                    string sourceTypeName = control.GetType().AssemblyQualifiedName;
+                    string targetTypeName = clone.GetType().AssemblyQualifiedName;
+                    Log.Exception(null, String.Format("source=\"{0}\", target=\"{1}\"", sourceTypeName, targetTypeName), ex);
                 }
             }
 

@@ -66,14 +66,13 @@ namespace Telerik.Cms.Web.UI
 
         protected RequiredType FindOptionalControl<RequiredType>() where RequiredType : Control
         {
-            // Cast through object because FindControl returns Control and RequiredType is a type
-            // parameter. A null id means a search by type.
-            return (RequiredType)(object)this.FindControl(typeof(RequiredType), null, false);
+            // A null id means a search by type.
+            return (RequiredType)this.FindControl(typeof(RequiredType), null, false);
         }
 
         protected RequiredType FindOptionalControl<RequiredType>(string id) where RequiredType : Control
         {
-            return (RequiredType)(object)this.FindControl(typeof(RequiredType), id, false);
+            return (RequiredType)this.FindControl(typeof(RequiredType), id, false);
         }
 
         protected RequiredType FindRequiredControl<RequiredType>() where RequiredType : Control
@@ -83,7 +82,7 @@ namespace Telerik.Cms.Web.UI
 
         protected RequiredType FindRequiredControl<RequiredType>(string id) where RequiredType : Control
         {
-            return (RequiredType)(object)this.FindControl(typeof(RequiredType), id, true);
+            return (RequiredType)this.FindControl(typeof(RequiredType), id, true);
         }
 
         protected Control FindControl(Type requiredType, string id, bool required)
@@ -131,10 +130,10 @@ namespace Telerik.Cms.Web.UI
             {
                 // A control found by id but of the wrong type counts as missing, so a required
                 // lookup then throws.
-                Control formControl = ControlHelper.GetChildControl<Control>(this.TemplateContainer, id);
-                if (formControl != null && searchType.IsAssignableFrom(formControl.GetType()))
+                Control control = ControlHelper.GetChildControl<Control>(this.TemplateContainer, id);
+                if (control != null && searchType.IsAssignableFrom(control.GetType()))
                 {
-                    return formControl;
+                    return control;
                 }
             }
 

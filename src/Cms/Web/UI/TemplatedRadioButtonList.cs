@@ -216,8 +216,8 @@ namespace Telerik.Cms.Web.UI
                 // Once buttons exist, the first checked one is found, cached and returned, so a
                 // posted choice replaces the cached index. Otherwise the cached index is returned,
                 // and -1 means none is cached or checked.
-                object o = ViewState["selIn"];
-                if (o == null || radioButtons != null)
+                object cachedIndex = ViewState["selIn"];
+                if (cachedIndex == null || radioButtons != null)
                 {
                     int ind = 0;
                     if (radioButtons != null)
@@ -232,11 +232,11 @@ namespace Telerik.Cms.Web.UI
                             ind++;
                         }                        
                     }
-                    return o == null ? -1 : (int)o;
+                    return cachedIndex == null ? -1 : (int)cachedIndex;
                 }
                 else
                 {
-                    return (int)o;
+                    return (int)cachedIndex;
                 }
             }
             set
@@ -327,9 +327,8 @@ namespace Telerik.Cms.Web.UI
                     // see it.
                     item.DataBind();
                     // Notify controls can have data bound to them
-                    RadioButtonItemEventArgs args = new RadioButtonItemEventArgs(item);
-                    OnItemDataBound(args);
-                    // Apply the layout template to each item if any.
+                    OnItemDataBound(new RadioButtonItemEventArgs(item));
+                    // Apply the item footer template after each item, if any.
                     if (itemFooterTemplate != null)
                     {
                         itemFooterTemplate.InstantiateIn(this);                        
@@ -337,7 +336,8 @@ namespace Telerik.Cms.Web.UI
                     index++;
                 }
 
-                // The last checked button wins. The loop walks the buttons of this build.
+                // The checked button's index is stored back as SelectedIndex; the setter unchecks
+                // the rest. The loop walks the buttons of this build.
                 for (int i = 0; i < radioButtons.Count; i++)
                 {
                     if (radioButtons[i].Checked)

@@ -4,7 +4,7 @@ namespace Telerik.Cms.Web.UI.Templates
 
 	internal class TemplateBuilder : ControlBuilder
 	{
-		internal TemplateBuilder(string html, PropertyBuilder parent) : base((ObjectBuilder)parent, html, null)
+		internal TemplateBuilder(string html, PropertyBuilder parent) : base(parent, html, null)
 		{
 			base.TagName = "TemplateBuilder";
 		}
