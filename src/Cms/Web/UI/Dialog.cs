@@ -49,10 +49,10 @@ namespace Telerik.Cms.Web.UI
         {
             get
             {
-                object b = ViewState["Closed"];
+                object closed = ViewState["Closed"];
                 // An unset value counts as closed, so a new dialog renders hidden until client
                 // script shows it.
-                return ((b == null) ? true : (bool)b);
+                return ((closed == null) ? true : (bool)closed);
             }
 
             set

@@ -141,7 +141,7 @@ namespace Telerik.Cms.Web.UI
         public override void RenderBeginTag(HtmlTextWriter writer) { }
 
         /// <summary>
-        /// Renders the control.
+        /// Renders nothing; see RenderBeginTag.
         /// </summary>
         /// <param name="writer">The writer.</param>
         public override void RenderEndTag(HtmlTextWriter writer) { }

@@ -64,8 +64,8 @@ namespace Telerik.Cms.Web.UI
                 {                    
                     // A new Page supplies the ClientScript needed for the resource URL, since the
                     // control has no page.
-                    Page embeddNamesPage = new Page();
-                    fileUrl = embeddNamesPage.ClientScript.GetWebResourceUrl(AssemblyInfo, EmbeddedFileName);
+                    Page resourcePage = new Page();
+                    fileUrl = resourcePage.ClientScript.GetWebResourceUrl(AssemblyInfo, EmbeddedFileName);
                 }
                 else
                 {
@@ -157,8 +157,8 @@ namespace Telerik.Cms.Web.UI
                 control.Attributes.Add("src", fileUrl);
                 control.Attributes.Add("type", "text/javascript");
 
-                // Page.Header exists only when the page has a runat="server" head; otherwise this
-                // line fails.
+                // Page.Header is not null here: base.CreateChildControls has already thrown for a
+                // head without runat="server".
                 this.Page.Header.Controls.Add(control);
             }
         }

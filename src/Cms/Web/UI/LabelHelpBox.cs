@@ -181,7 +181,7 @@ function toglehelpbox(helpBoxId, formFieldId)
             }
 
             // Stays empty when TargetID is unset or the control is not found; the script then
-            // skips toggling the form field, and the "for" attribute is written empty.
+            // skips toggling the form field. If TargetID is set but not found, "for" is written empty.
             string newId = string.Empty;
             // asign target id
             if (!String.IsNullOrEmpty(TargetID))
@@ -211,10 +211,10 @@ function toglehelpbox(helpBoxId, formFieldId)
             output.Write("&nbsp;");
 
             // create link for opening hepl text box
-            string javaStatement = "toglehelpbox('" + this.ClientID + "_cnt', '" + newId + "'); return false;";
+            string toggleScript = "toglehelpbox('" + this.ClientID + "_cnt', '" + newId + "'); return false;";
             output.AddAttribute(HtmlTextWriterAttribute.Id, this.ClientID);
             output.AddAttribute(HtmlTextWriterAttribute.Href, "#");
-            output.AddAttribute(HtmlTextWriterAttribute.Onclick, javaStatement);
+            output.AddAttribute(HtmlTextWriterAttribute.Onclick, toggleScript);
             output.AddAttribute(HtmlTextWriterAttribute.Title, AlternateText);
             // Tabindex -1 keeps the help link out of the keyboard tab order between form fields.
             output.AddAttribute(HtmlTextWriterAttribute.Tabindex, "-1");
@@ -232,7 +232,7 @@ function toglehelpbox(helpBoxId, formFieldId)
             output.AddAttribute(HtmlTextWriterAttribute.Id, this.ClientID + "_cnt");
             // Clicking the open box also closes it. It clears needToConfirm first so that, with
             // the unsaved-changes monitor, the click does not trigger a leave-page confirmation.
-            output.AddAttribute(HtmlTextWriterAttribute.Onclick, "javascript:needToConfirm = false; " + javaStatement);
+            output.AddAttribute(HtmlTextWriterAttribute.Onclick, "javascript:needToConfirm = false; " + toggleScript);
             output.RenderBeginTag(HtmlTextWriterTag.Div);
 
             // write content of help box div

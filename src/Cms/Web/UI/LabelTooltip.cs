@@ -140,14 +140,14 @@ namespace Telerik.Cms.Web.UI
             get
             {
                 // An unset width parses as Unit.Empty, which falls back to 200 pixels.
-                Unit info = Unit.Parse((string)this.ViewState["ToolTipWidth"]);
-                if (info == Unit.Empty)
+                Unit width = Unit.Parse((string)this.ViewState["ToolTipWidth"]);
+                if (width == Unit.Empty)
                 {
                     return Unit.Pixel(200);
                 }
                 else
                 {
-                    return info;
+                    return width;
                 }
             }
             set
@@ -208,9 +208,7 @@ namespace Telerik.Cms.Web.UI
 				this.Controls.Add(anchor);
 
             RadToolTip rt = new RadToolTip();
-            // ClientID is read before the anchor is added to the control tree when label mode is
-            // off, so it may lack the naming-container prefix; IsClientID makes RadToolTip use the
-            // value exactly as given.
+            // IsClientID makes RadToolTip use the value exactly as given.
             rt.TargetControlID = anchor.ClientID;
             rt.IsClientID = true;
             rt.ShowEvent = ToolTipShowEvent.OnClick;

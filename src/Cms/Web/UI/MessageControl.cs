@@ -101,7 +101,7 @@ namespace Telerik.Cms.Web.UI
         }
 
         /// <summary>
-        /// Asing cssClass ans styl for Visible tooltip
+        /// Adds the mode's CSS class and background style when no CssClass is set.
         /// </summary>
         /// <param name="writer"></param>
         protected override void AddAttributesToRender(HtmlTextWriter writer)
@@ -190,8 +190,8 @@ namespace Telerik.Cms.Web.UI
             Page.ClientScript.RegisterClientScriptResource(this.GetType(), "Telerik.Cms.Web.UI.Resources.fadeFromYellow.js");
 
             
-            // The fade script is keyed per page type, so only the first visible message control on
-            // a page fades; it uses that control's ClientID and mode colours.
+            // The fade script is registered under the control's type and the key "FadeMessage", so only
+            // the first visible message control on a page fades, with its ClientID and mode colours.
             if (!Page.ClientScript.IsClientScriptBlockRegistered("FadeMessage") && Visible)
             {
                 string colors = string.Empty;

@@ -119,8 +119,6 @@ namespace Telerik.Cms.Web.UI
                         writer.WriteAttribute("value", item.Value, true);
                         if (item.Attributes.Count > 0)
                         {
-                            // Rendering the attributes here also writes the "optgroup" marker on
-                            // ordinary options if one is set.
                             item.Attributes.Render(writer);
                         }
                         if (this.Page != null)

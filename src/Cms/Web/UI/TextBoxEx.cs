@@ -14,11 +14,11 @@ namespace Telerik.Cms.Web.UI
 		{
 			// Validate is raised only after the base class has stored the posted text, so handlers
 			// read the new value.
-			bool baseValue = base.LoadPostData(postDataKey, postCollection);
+			bool changed = base.LoadPostData(postDataKey, postCollection);
 			OnValidate(EventArgs.Empty);
 			// The base result is returned unchanged, so raising Validate never decides whether
 			// TextChanged fires.
-			return baseValue;
+			return changed;
 		}
 
 		public event EventHandler<EventArgs> Validate;

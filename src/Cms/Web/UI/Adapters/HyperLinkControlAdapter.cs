@@ -23,15 +23,14 @@ namespace Telerik.Cms.Web.UI.Adapters
                     control.RenderBeginTag(writer);
                     Image image = new Image();
                     image.ImageUrl = imageUrl;
-                    // The same local is reused for ToolTip and then Text. An empty value leaves
-                    // the image's own default in place. Text becomes the alternate text.
-                    imageUrl = control.ToolTip;
-                    if (imageUrl.Length != 0) {
-                        image.ToolTip = imageUrl;
+                    // An empty value leaves the image's own default in place. Text becomes the alternate text.
+                    string toolTip = control.ToolTip;
+                    if (toolTip.Length != 0) {
+                        image.ToolTip = toolTip;
                     }
-                    imageUrl = control.Text;
-                    if (imageUrl.Length != 0) {
-                        image.AlternateText = imageUrl;
+                    string text = control.Text;
+                    if (text.Length != 0) {
+                        image.AlternateText = text;
                     }
                     image.RenderControl(writer);
                     control.RenderEndTag(writer);
